@@ -1,0 +1,50 @@
+using System.IO;
+using System.Runtime.Serialization.Formatters.Binary;
+
+public class EasySerializer
+{
+    public static void SerializeObjectToFile(object serializableObject, string filePath)
+    {
+        SetEnvironmentVariables();
+
+        Stream stream    = File.Open(filePath, FileMode.Create);
+        BinaryFormatter formatter = new BinaryFormatter();
+        formatter.Binder = new VersionDeserializationBinder();
+        formatter.Serialize(stream, serializableObject);
+        stream.Close();
+    }
+
+    public static object DeserializeObjectFromFile(string filePath)
+    {
+        if (!File.Exists(filePath))
+        {
+            return null;
+        }
+
+        SetEnvironmentVariables();
+
+        Stream    stream    = null;
+
+        try
+        {
+            stream = File.Open(filePath, FileMode.Open);
+        }
+        catch (FileNotFoundException)
+        {
+            return null;
+        }
+
+        BinaryFormatter formatter = new BinaryFormatter();
+        formatter.Binder = new VersionDeserializationBinder();
+
+        object result = formatter.Deserialize(stream);
+        stream.Close();
+
+        return result;
+    }
+
+    private static void SetEnvironmentVariables()
+    {
+        System.Environment.SetEnvironmentVariable("MONO_REFLECTION_SERIALIZER", "yes");
+    }
+}
