@@ -308,7 +308,7 @@ public class CameraLogic:MonoBehaviourSingleton<CameraLogic>
         savedPivotTargetPos = pivotTargetPos;
     }
 
-    public void SetPivotPos(Vector3 selection, bool hard, bool offset = false)
+    public void SetPivotPos(Vector3 selection, bool hard = false, bool offset = false)
     {
         // Moves the camera by the same offset as the pivot to keep the view framing.
         cameraTargetPos = mainCamTransf.position + (selection - pivot.position);

@@ -20,7 +20,7 @@ public class DirtData
         status = data.status;
     }
 
-    public DirtData(int dirtDataId, int status)
+    public DirtData(int dirtDataId, int status = 0)
     {
         this.dirtDataId = dirtDataId;
         this.status = status;

@@ -87,20 +87,6 @@ public enum ToolsEnum
 	ToolsDone, ToolsPrice, ToolsLocked
 }
 
-public enum BodyColorType
-{
-	Color_None = 0, 
-	Color_Dirty = 1, 
-	Color_Basic = 2,
-	Color_Standard = 3,
-	Color_Metalic = 4,
-	Color_Fluorescent = 5,
-	Color_Cameleon = 6,
-	Color_Pearl = 7,
-	Color_Paterns = 8,
-
-}
-
 public enum RewardType
 {
 	Money, Gold

@@ -48,6 +48,7 @@ public class FileLoaderEditorHelper
 						if (i < grid.GetUpperBound (1))
 								output += System.Environment.NewLine;
 				}
+				File.WriteAllText ("Assets/Resources/" + textAsset.name + ".csv", output);
 		}
 
 

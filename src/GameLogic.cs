@@ -404,7 +404,7 @@ public class GameLogic : MonoBehaviourSingleton<GameLogic>
         }
     }
 
-    public RepairOrderBrinenex AddCarToParking(int carId, int carColorId, int price, float carDamage)
+    public RepairOrderBrinenex AddCarToParking(int carId, int carColorId, int price, float carDamage = 0f)
     {
         RepairOrderBrinenex order = new RepairOrderBrinenex();
         order.Generate(carId, carColorId, price, carDamage);

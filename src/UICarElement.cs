@@ -18,7 +18,7 @@ public class UICarElement : MonoBehaviour
     public GameObject tools;
 
 
-    public void SetCarValue(CarDataPresetBrinenex car, UIMapCustomCar parentCar)
+    public void SetCarValue(CarDataPresetBrinenex car, UIMapCustomCar parentCar = null)
     {
         this.carDataPreset = car;
         this.carId = car.carDataId;

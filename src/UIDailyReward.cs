@@ -1,4 +1,3 @@
-using GameLogic;
 using UnityEngine;
 
 /// <summary>
@@ -57,8 +56,8 @@ public class UIDailyReward : MonoBehaviour
 			Completed.SetActive(false);
 			base.transform.localScale = new Vector3(0.9f, 0.9f, 0.9f);
 		}
-		rewardValue.text = GameLogicManager.dialyRewards[dailyRewardId].value.ToString();
-		if (GameLogicManager.dialyRewards[dailyRewardId].dialyRewardType == RewardType.Gold)
+		rewardValue.text = GameLogic.GameLogicManager.dialyRewards[dailyRewardId].value.ToString();
+		if (GameLogic.GameLogicManager.dialyRewards[dailyRewardId].dialyRewardType == RewardType.Gold)
 		{
 			goldSprite.SetActive(true);
 			moneySprite.SetActive(false);
@@ -95,13 +94,13 @@ public class UIDailyReward : MonoBehaviour
 		{
 			uiManager.dialyRewards.SetActive(false);
 		}
-		if (GameLogicManager.dialyRewards[dailyRewardId].dialyRewardType == RewardType.Gold)
+		if (GameLogic.GameLogicManager.dialyRewards[dailyRewardId].dialyRewardType == RewardType.Gold)
 		{
-			MonoBehaviourSingleton<GameLogic>.Instance.Gold += GameLogicManager.dialyRewards[dailyRewardId].value * ((!isDoubled) ? 1 : 2);
+			MonoBehaviourSingleton<GameLogic>.Instance.Gold += GameLogic.GameLogicManager.dialyRewards[dailyRewardId].value * ((!isDoubled) ? 1 : 2);
 		}
 		else
 		{
-			MonoBehaviourSingleton<GameLogic>.Instance.Money += GameLogicManager.dialyRewards[dailyRewardId].value * ((!isDoubled) ? 1 : 2);
+			MonoBehaviourSingleton<GameLogic>.Instance.Money += GameLogic.GameLogicManager.dialyRewards[dailyRewardId].value * ((!isDoubled) ? 1 : 2);
 		}
 		if (uiManager != null)
 		{
@@ -130,7 +129,7 @@ public class UIDailyReward : MonoBehaviour
 		isDoubled = true;
 		VideoButton.SetActive(false);
 		UILabel label = rewardValue;
-		int doubledValue = GameLogicManager.dialyRewards[dailyRewardId].value * ((!isDoubled) ? 1 : 2);
+		int doubledValue = GameLogic.GameLogicManager.dialyRewards[dailyRewardId].value * ((!isDoubled) ? 1 : 2);
 		label.text = doubledValue.ToString();
 	}
 }

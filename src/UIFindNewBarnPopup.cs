@@ -1,4 +1,3 @@
-using GameLogic;
 using System;
 using UnityEngine;
 
@@ -24,7 +23,7 @@ public class UIFindNewBarnPopup : MonoBehaviour
 	{
         HardwareButtonService.AddListener(OnClose);
         nextBarnLabel.text = MonoBehaviourSingleton<PersistenceData>.Instance.SaveData.LastBarnBuy.ToString();
-		GoldCostLabel.text = GameLogicManager.FindNewBarnCost.ToString();
+		GoldCostLabel.text = GameLogic.GameLogicManager.FindNewBarnCost.ToString();
 		OkButton.gameObject.SetActive(false);
 		// More than five barns on the map disables the search button.
 		if (MonoBehaviourSingleton<PersistenceData>.Instance.SaveData.MapBarns.Count > 5)
@@ -48,7 +47,7 @@ public class UIFindNewBarnPopup : MonoBehaviour
 			dt = 0f;
 			// The next barn is due NewBarnTime hours after the last purchase; for example, with 24
 			// hours and a purchase 23h 10m ago the label reads 00:50:00.
-			DateTime dateTime = MonoBehaviourSingleton<PersistenceData>.Instance.SaveData.LastBarnBuy.AddHours(GameLogicManager.NewBarnTime);
+			DateTime dateTime = MonoBehaviourSingleton<PersistenceData>.Instance.SaveData.LastBarnBuy.AddHours(GameLogic.GameLogicManager.NewBarnTime);
 			TimeSpan timeSpan = dateTime - DateTime.Now;
 			if (timeSpan.TotalSeconds > 0.0)
 			{
@@ -65,9 +64,9 @@ public class UIFindNewBarnPopup : MonoBehaviour
 
 	public void OnFindNewBarn()
 	{
-		if (MonoBehaviourSingleton<GameLogic>.Instance.Gold >= GameLogicManager.FindNewBarnCost)
+		if (MonoBehaviourSingleton<GameLogic>.Instance.Gold >= GameLogic.GameLogicManager.FindNewBarnCost)
 		{
-			MonoBehaviourSingleton<GameLogic>.Instance.Gold -= GameLogicManager.FindNewBarnCost;
+			MonoBehaviourSingleton<GameLogic>.Instance.Gold -= GameLogic.GameLogicManager.FindNewBarnCost;
 			MonoBehaviourSingleton<UIManager>.Instance.MapUI.GetComponent<MapUI>().FindNewBarn();
 			MonoBehaviourSingleton<PersistenceData>.Instance.Save();
 			OnClose();

@@ -1,4 +1,3 @@
-using GameLogic;
 using UnityEngine;
 
 /// <summary>
@@ -18,8 +17,8 @@ public class UIGoldToMoneyButton : MonoBehaviour
 
 	private void OnEnable()
 	{
-		money = GameLogicManager.MoneyShopValue[GoldToMoneyId];
-		gold = GameLogicManager.MoneyPremiumCost[GoldToMoneyId];
+		money = GameLogic.GameLogicManager.MoneyShopValue[GoldToMoneyId];
+		gold = GameLogic.GameLogicManager.MoneyPremiumCost[GoldToMoneyId];
 		// The "#" format prints 0 as an empty string and groups digits in threes, e.g. 1500000
 		// becomes "1 500 000".
 		MoneyLabel.text = money.ToString("### ### ### ###") + " $";

@@ -1,4 +1,3 @@
-using GameLogic;
 using System;
 using UnityEngine;
 
@@ -30,7 +29,7 @@ public class UIGoldToMoneyPopup : MonoBehaviour
 		money = shortMoney;
 		// money and PremiumToMoney are divided before rounding, so if both are integers the
 		// quotient is already truncated and CeilToInt has nothing left to round up.
-		gold = Mathf.CeilToInt(money / GameLogicManager.PremiumToMoney);
+		gold = Mathf.CeilToInt(money / GameLogic.GameLogicManager.PremiumToMoney);
 		CompletedAction = act;
 		base.gameObject.SetActive(true);
 		moneyLabel.text = money.ToString("### ### ### ###");

@@ -1,4 +1,3 @@
-using GameLogic;
 using UnityEngine;
 
 /// <summary>
@@ -38,7 +37,7 @@ public class UIInAppButton : MonoBehaviour
 			InAppId = (int)purchaseType;
 			// Regular purchase types map to InAppsValue by enum value minus one, so their enum
 			// values must start at 1.
-			gold = GameLogicManager.InAppsValue[InAppId - 1];
+			gold = GameLogic.GameLogicManager.InAppsValue[InAppId - 1];
 			if (validProduct != null)
 			{
 				RealMoneyLabel.text = validProduct.LocalizedPrice;

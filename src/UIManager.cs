@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using GameLogic;
 
 /// <summary>
 /// Scene-wide menu switcher; each screen is reached by first resetting everything through Execute,
@@ -162,7 +161,7 @@ public class UIManager : MonoBehaviourSingleton<UIManager>
         MapButtonsUI.SetActive(!value && MapUI.activeSelf);        
         // The refresh button shows while the barn count is at most MaxBarns, counting it equal to
         // the cap as well.
-        MapBarnRefreshButton.SetActive(PersistenceData.Instance.SaveData.MapBarns.Count <= GameLogicManager.MaxBarns);
+        MapBarnRefreshButton.SetActive(PersistenceData.Instance.SaveData.MapBarns.Count <= GameLogic.GameLogicManager.MaxBarns);
         BackgroundSprite.SetEnabled(value, false);
     }
 
@@ -207,10 +206,10 @@ public class UIManager : MonoBehaviourSingleton<UIManager>
     /// </summary>
     public void UpdateTouchFillBar(float value)
     {
-        if (GameLogic.GameLogic.Instance.isDisassemblyMode)
-            TouchFill.fillAmount = value / GameLogic.GameLogic.Instance.DeatachTime;
+        if (GameLogic.Instance.isDisassemblyMode)
+            TouchFill.fillAmount = value / GameLogic.Instance.DeatachTime;
         else
-            TouchFill.fillAmount = value / GameLogic.GameLogic.Instance.AtachTime;
+            TouchFill.fillAmount = value / GameLogic.Instance.AtachTime;
     }
 
     #region UIActions
@@ -281,7 +280,7 @@ public class UIManager : MonoBehaviourSingleton<UIManager>
     {
         Execute(true);        
         MapUI.SetActive(true);
-        MapBarnRefreshButton.SetActive(PersistenceData.Instance.SaveData.MapBarns.Count <= GameLogicManager.MaxBarns);
+        MapBarnRefreshButton.SetActive(PersistenceData.Instance.SaveData.MapBarns.Count <= GameLogic.GameLogicManager.MaxBarns);
         MapButtonsUI.SetActive(true);
     }
 

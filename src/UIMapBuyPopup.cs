@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using GameLogic;
 using System;
 
 /// <summary>
@@ -156,7 +155,7 @@ public class UIMapBuyPopup : MonoBehaviour {
     }
 
     void SetMapBuyPopup() {        
-        backgroundSprite.sprite2D = SpriteManager.GetSprite("barn_bg_" + mapBarnLogic.barnSpriteId);
+        backgroundSprite.sprite2D = GameLogic.SpriteManager.GetSprite("barn_bg_" + mapBarnLogic.barnSpriteId);
         // Spin cost is (spinCount + 1) * 10, e.g. 10 gold for the first respin and 20 for the
         // next.
         spinValueLabel.text = ((mapBarnLogic.spinCount + 1) * 10).ToString();
@@ -194,8 +193,8 @@ public class UIMapBuyPopup : MonoBehaviour {
                 }
             }
         }
-        if (GameLogic.GameLogic.Instance.Gold >= (2 + mapBarnLogic.bidCount * 2)) {
-            GameLogic.GameLogic.Instance.Gold -= (2 + mapBarnLogic.bidCount * 2);
+        if (GameLogic.Instance.Gold >= (2 + mapBarnLogic.bidCount * 2)) {
+            GameLogic.Instance.Gold -= (2 + mapBarnLogic.bidCount * 2);
         } else {
             currentCar = car;
             // Not enough gold: the car is remembered so the bid can be replayed on that car after
@@ -242,9 +241,9 @@ public class UIMapBuyPopup : MonoBehaviour {
     }
 
     public void OnBuyCar() {
-        if (GameLogic.GameLogic.Instance.IsParkingEmpty()) {
-            if (GameLogic.GameLogic.Instance.Money >= mapBarnLogic.BarnPrice) {
-                GameLogic.GameLogic.Instance.Money -= mapBarnLogic.BarnPrice;
+        if (GameLogic.Instance.IsParkingEmpty()) {
+            if (GameLogic.Instance.Money >= mapBarnLogic.BarnPrice) {
+                GameLogic.Instance.Money -= mapBarnLogic.BarnPrice;
                 if (mapBarnLogic.TutorialBarn) {
                     // The tutorial barn always wins car 0.
                     SpinCar(0);
@@ -263,7 +262,7 @@ public class UIMapBuyPopup : MonoBehaviour {
                 spinButton.enabled = false;
                 repairButton.enabled = false;
             } else {
-                UIManager.Instance.GoldToMoneyPopupUI.ShowBuy(mapBarnLogic.BarnPrice - GameLogic.GameLogic.Instance.Money, new Action(OnBuyCar));
+                UIManager.Instance.GoldToMoneyPopupUI.ShowBuy(mapBarnLogic.BarnPrice - GameLogic.Instance.Money, new Action(OnBuyCar));
             }
         } else {
             UIManager.Instance.ParkingSlotBuyUI.GetComponent<UIParkingSlotBuy>().ShowBuyParkingSlot(new Action(OnBuyCar));
@@ -273,8 +272,8 @@ public class UIMapBuyPopup : MonoBehaviour {
     public void OnSpinCarClick() {
         // This check needs more gold than the cost, while the bid check accepts gold equal to the
         // cost.
-        if (GameLogic.GameLogic.Instance.Gold > ((mapBarnLogic.spinCount + 1) * 10)) {
-            GameLogic.GameLogic.Instance.Gold -= ((mapBarnLogic.spinCount + 1) * 10);
+        if (GameLogic.Instance.Gold > ((mapBarnLogic.spinCount + 1) * 10)) {
+            GameLogic.Instance.Gold -= ((mapBarnLogic.spinCount + 1) * 10);
             mapBarnLogic.spinCount++;
             spinValueLabel.text = ((mapBarnLogic.spinCount + 1) * 10).ToString();
             SpinCar();
@@ -342,7 +341,7 @@ public class UIMapBuyPopup : MonoBehaviour {
         }
         if (newRepairOrder != null)
         {
-            GameLogic.GameLogic.Instance.MoveCarToGarage(newRepairOrder, true);
+            GameLogic.Instance.MoveCarToGarage(newRepairOrder, true);
         }
     }
 
@@ -356,14 +355,14 @@ public class UIMapBuyPopup : MonoBehaviour {
             // The repair order id is picked at random from 0 or 1, since the upper bound is
             // exclusive.
             int repairOrderId = UnityEngine.Random.Range(0, 2);
-            RepairOrderBrinenex newRepairOrder = GameLogic.GameLogic.Instance.AddCarToParking(carDataId, repairOrderId, mapBarnLogic.BarnPrice,mapBarnLogic.PartsDamage);
+            RepairOrderBrinenex newRepairOrder = GameLogic.Instance.AddCarToParking(carDataId, repairOrderId, mapBarnLogic.BarnPrice,mapBarnLogic.PartsDamage);
             // The new-barn timer starts only when the map was full at the time of purchase.
-            if (PersistenceData.Instance.SaveData.MapBarns.Count >= GameLogicManager.MaxBarns)
+            if (PersistenceData.Instance.SaveData.MapBarns.Count >= GameLogic.GameLogicManager.MaxBarns)
             {
                 PersistenceData.Instance.SaveData.LastBarnBuy = System.DateTime.Now;
             }
                         
-            Debug.Log("New Barn "+ PersistenceData.Instance.SaveData.LastBarnBuy.AddHours(GameLogicManager.NewBarnTime));
+            Debug.Log("New Barn "+ PersistenceData.Instance.SaveData.LastBarnBuy.AddHours(GameLogic.GameLogicManager.NewBarnTime));
             
             PersistenceData.Instance.SaveData.MapBarns.Remove(mapBarnLogic);            
             PersistenceData.Instance.Save();

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using GameLogic;
 
 /// <summary>
 /// Lets the player pay gold to create a barn holding a chosen car, then opens the buy popup for
@@ -61,7 +60,7 @@ public class UIMapCustomCar : MonoBehaviour {
                 Destroy(tableChilds[i].gameObject);
             }
             tableChilds.Clear();
-            List<CarDataPresetBrinenex> cl = CarListManager.carList;
+            List<CarDataPresetBrinenex> cl = GameLogic.CarListManager.carList;
             
             for (int i = 0; i < cl.Count; i++) {
                 UICarElement el = NGUITools.AddChild(carsParent, carsElementPrefab).GetComponent<UICarElement>();
@@ -109,8 +108,8 @@ public class UIMapCustomCar : MonoBehaviour {
         {
             return;
         }
-        if (GameLogic.GameLogic.Instance.Gold >= GameLogicManager.CarSerchPrice(currentSelected.carDataPreset.chance)) {
-            GameLogic.GameLogic.Instance.Gold -= GameLogicManager.CarSerchPrice(currentSelected.carDataPreset.chance);
+        if (GameLogic.Instance.Gold >= GameLogic.GameLogicManager.CarSerchPrice(currentSelected.carDataPreset.chance)) {
+            GameLogic.Instance.Gold -= GameLogic.GameLogicManager.CarSerchPrice(currentSelected.carDataPreset.chance);
             MapBarnLogic newBarn = new MapBarnLogic(currentSelected.carDataPreset.carLevel, currentSelected.carDataPreset.carDataId);
             PersistenceData.Instance.SaveData.MapBarns.Add(newBarn);
             PersistenceData.Instance.Save();

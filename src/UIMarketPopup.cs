@@ -1,5 +1,4 @@
 using UnityEngine;
-using GameLogic;
 using System;
 
 /// <summary>
@@ -20,7 +19,7 @@ public class UIMarketPopup : MonoBehaviour {
         gameObject.SetActive(true);
         // Only the Market and WarehouseUnit types change the labels; any other type keeps the
         // previous text.
-        if (popupType == UnitStorageType.Market) {
+        if (popupType == UnitStorageType.MarketUnit) {
             buySellLabel.text = Localization.Get("ui_buy");
             topLabel.text = Localization.Get("ui_buypart");
         } else if(popupType == UnitStorageType.WarehouseUnit) {

@@ -24,7 +24,7 @@ public class UIRewardButton : MonoBehaviour {
 	{
 		// The reward count is incremented before logging, so the first reward logs as 1 (if it
 		// started at 0).
-		MonoBehaviourSingleton<FlurryLogic>.Instance.LogWatchAds (AdsManager.ADS_TYPE.Reward,"UNITY_+1000",++ASingleton<AdsManager>.Instance.rewardCount);
+		MonoBehaviourSingleton<FlurryLogic>.Instance.LogWatchAds (AdsManager.ADS_TYPE.REWARDED,"UNITY_+1000",++ASingleton<AdsManager>.Instance.rewardCount);
 
 		MonoBehaviourSingleton<GameLogic>.Instance.Money += 1000;
 	}

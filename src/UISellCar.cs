@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using GameLogic;
 
 /// <summary>
 /// Sell screen for one repaired car with three paths: free after a timer, ad reward at 110% of the
@@ -149,7 +148,7 @@ public class UISellCar : MonoBehaviour
             // SellAuctionTime of 4 shows "04:00:00".
             if (System.DateTime.Compare(currentRepairOrder.SellFinish, System.DateTime.MinValue) == 0)
             {
-                freeSellTimerLabel.text = GameLogicManager.SellAuctionTime.ToString("00") + ":00:00";
+                freeSellTimerLabel.text = GameLogic.GameLogicManager.SellAuctionTime.ToString("00") + ":00:00";
             }
             else
             {

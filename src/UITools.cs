@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-using GameLogic;
 
 /// <summary>
 /// Tool-upgrade list. ToolsLevel is stored zero-based, and the next level to buy is ToolsLevel + 1.
@@ -38,7 +37,7 @@ public class UITools : MonoBehaviour
             else
             {
                 fasterTools.SetToolsState(ToolsEnum.ToolsPrice);
-                fasterTools.SetToolsPrice(GameLogicManager.FasterToolsPrice, true);
+                fasterTools.SetToolsPrice(GameLogic.GameLogicManager.FasterToolsPrice, true);
             }
         }
     }
@@ -68,7 +67,7 @@ public class UITools : MonoBehaviour
         for(int i = 0; i < toolsElements.Count; ++i)
         {
             toolsElements[i].SetToolsState(currentToolsLevel > i ? ToolsEnum.ToolsDone : (currentToolsLevel == i) ?  ToolsEnum.ToolsPrice : ToolsEnum.ToolsLocked);
-            toolsElements[i].SetToolsPrice(GameLogicManager.ToolsPrice[i]);
+            toolsElements[i].SetToolsPrice(GameLogic.GameLogicManager.ToolsPrice[i]);
         }
 	}
 
@@ -108,13 +107,13 @@ public class UITools : MonoBehaviour
 	    if (!MonoBehaviourSingleton<PersistenceData>.Instance.SaveData.FasterTools 
             && !MonoBehaviourSingleton<PersistenceData>.Instance.SaveData.VipBundle)
 	    {
-	        if (MonoBehaviourSingleton<GameLogic>.Instance.Gold >= GameLogicManager.FasterToolsPrice)
+	        if (MonoBehaviourSingleton<GameLogic>.Instance.Gold >= GameLogic.GameLogicManager.FasterToolsPrice)
 	        {
-                MonoBehaviourSingleton<GameLogic>.Instance.Gold -= GameLogicManager.FasterToolsPrice;
+                MonoBehaviourSingleton<GameLogic>.Instance.Gold -= GameLogic.GameLogicManager.FasterToolsPrice;
 	            MonoBehaviourSingleton<PersistenceData>.Instance.SaveData.FasterTools = true;
                 MonoBehaviourSingleton<PersistenceData>.Instance.Save();
 	            fasterTools.SetToolsState(MonoBehaviourSingleton<PersistenceData>.Instance.SaveData.FasterTools ? ToolsEnum.ToolsDone : ToolsEnum.ToolsPrice);
-                fasterTools.SetToolsPrice(GameLogicManager.FasterToolsPrice);
+                fasterTools.SetToolsPrice(GameLogic.GameLogicManager.FasterToolsPrice);
 	        }
 	        else
 	        {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using GameLogic;
 
 /// <summary>
 /// Detail and purchase view for one tool level. Closing it reopens the tool list through OnTools.
@@ -65,7 +64,7 @@ public class UIToolsPopup : MonoBehaviour
 		
         int currentToolsLevel = MonoBehaviourSingleton<PersistenceData>.Instance.SaveData.ToolsLevel + 1;
         toolsElement.SetToolsState(currentToolsLevel > toolsLevel ? ToolsEnum.ToolsDone : (currentToolsLevel == toolsLevel) ?  ToolsEnum.ToolsPrice : ToolsEnum.ToolsLocked);
-        toolsElement.SetToolsPrice(GameLogicManager.ToolsPrice[toolsLevel]);
+        toolsElement.SetToolsPrice(GameLogic.GameLogicManager.ToolsPrice[toolsLevel]);
 
         for (int i = 0; i < toolsSprites.Length; i++)
 		{
@@ -94,9 +93,9 @@ public class UIToolsPopup : MonoBehaviour
 		// Only the next level can be bought. Clicks on done or locked levels do nothing.
 		if (MonoBehaviourSingleton<PersistenceData>.Instance.SaveData.ToolsLevel + 1 == level)
 		{
-			if (MonoBehaviourSingleton<GameLogic>.Instance.Money >= GameLogicManager.ToolsPrice[level])
+			if (MonoBehaviourSingleton<GameLogic>.Instance.Money >= GameLogic.GameLogicManager.ToolsPrice[level])
 			{
-				MonoBehaviourSingleton<GameLogic>.Instance.Money -= GameLogicManager.ToolsPrice[level];
+				MonoBehaviourSingleton<GameLogic>.Instance.Money -= GameLogic.GameLogicManager.ToolsPrice[level];
 				MonoBehaviourSingleton<PersistenceData>.Instance.SaveData.ToolsLevel = level;
                 // trophyList slot 1 holds the tools-level trophy progress and is written before
                 // saving.
@@ -108,7 +107,7 @@ public class UIToolsPopup : MonoBehaviour
 			else
 			{
 				// Offers to convert gold to cover only the shortfall, then retries the purchase.
-				MonoBehaviourSingleton<UIManager>.Instance.GoldToMoneyPopupUI.ShowBuy(GameLogicManager.ToolsPrice[level] - MonoBehaviourSingleton<GameLogic>.Instance.Money, OnToolsBuyClicked);
+				MonoBehaviourSingleton<UIManager>.Instance.GoldToMoneyPopupUI.ShowBuy(GameLogic.GameLogicManager.ToolsPrice[level] - MonoBehaviourSingleton<GameLogic>.Instance.Money, OnToolsBuyClicked);
 			}
 		}
 	}

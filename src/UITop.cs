@@ -1,5 +1,4 @@
 using UnityEngine;
-using GameLogic;
 
 /// <summary>
 /// Top bar that redraws money, gold and tool level only when a value changes.

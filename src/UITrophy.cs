@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using GameLogic;
 
 public class UITrophy : MonoBehaviour
 {	

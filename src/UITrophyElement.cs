@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using GameLogic;
 
 /// <summary>
 /// Trophy row showing stars, progress and reward. setStep, when set by SetTrophyType, forces which
@@ -28,14 +27,14 @@ public class UITrophyElement : MonoBehaviour
     void Awake()
     {
         // trophyValues stays null if no entry matches trophyType, and OnEnable would then fail.
-        this.trophyValues = GameLogicManager.trophyValues.Find(p => p.trophyType == this.trophyType);
+        this.trophyValues = GameLogic.GameLogicManager.trophyValues.Find(p => p.trophyType == this.trophyType);
     }
 
     public void SetTrophyType(TrophyType newtrophyType, int step)
     {
         this.trophyType = newtrophyType;
         this.setStep = step;
-        this.trophyValues = GameLogicManager.trophyValues.Find(p => p.trophyType == this.trophyType);
+        this.trophyValues = GameLogic.GameLogicManager.trophyValues.Find(p => p.trophyType == this.trophyType);
         gameObject.SetActive(true);
     }
 

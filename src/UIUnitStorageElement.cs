@@ -14,7 +14,7 @@ public class UIUnitStorageElement : MonoBehaviour {
 	private UIButton button;
 	private System.Action<UIUnitStorageElement> actionCallback;
 	
-	public void SetUIElement(UnitDataBrinenex data, System.Action<UIUnitStorageElement> action)
+	public void SetUIElement(UnitDataBrinenex data, System.Action<UIUnitStorageElement> action = null)
 	{
 		unitDataBrinenex = data;
 

@@ -20,7 +20,7 @@ public class UnitStorageBrinenex {
 		sortLanguage = Localization.language;
 
 		// The shop holds one sample of every preset, with sub id -1.
-		if (storageType == UnitStorageType.Shop) {
+		if (storageType == UnitStorageType.MarketUnit) {
 			List<UnitDataPresetBrinenex> unitDataPresetList = GameLogic.UnitDataManager.unitDataPresetList;
 			for (int i = 0; i < unitDataPresetList.Count; ++i) 
 			{
