@@ -457,6 +457,7 @@ public class CarBrinenex : MonoBehaviour {
                         }
                     }
                 }
+            }
                 else
                 {
                     // Tapping empty space clears the selection.
@@ -465,7 +466,6 @@ public class CarBrinenex : MonoBehaviour {
                         DeselectUnit();
                     }
                 }
-            }
         }
     }
 

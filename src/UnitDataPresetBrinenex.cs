@@ -46,7 +46,7 @@ public class UnitDataPresetBrinenex
     /// <summary>
     /// Not read by any code here.
     /// </summary>
-    public List<int> subIdCount;
+    public List<int> subIdCount = new List<int>();
 
     /// <summary>
     /// Non Zero value of this tool required to repair this unit.
