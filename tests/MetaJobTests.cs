@@ -175,9 +175,12 @@ public class MetaJobTests : GameTest
 		Assert.Equal(money + 1000, Game.Money);
 		Assert.Equal(2, Log.ToString().Split("ShowInterstitial ready = True").Length - 1);
 
+		// The VIP offer comes when a popup closes after seven minutes of play (a second a frame here).
+		Time.timeScale = 60f;
+		Run("frames 410");
 		Run("call UI OnShowPopupWindowMain false");
 		Assert.False(Active("UI/VipPackPopup"));
-		Run("frames " + 7 * 60 * 60);
+		Run("frames 20");
 		Run("call UI OnShowPopupWindowMain false");
 		Assert.True(Active("UI/VipPackPopup"));
 		Assert.Equal("4.99 USD", Text("UI/VipPackPopup/PriceValue"));
