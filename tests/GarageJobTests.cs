@@ -22,6 +22,11 @@ public abstract class GarageTest : GameTest
 	protected RepairOrderBrinenex BringCar()
 	{
 		SkipTutorial();
+		return OpenCar();
+	}
+
+	protected RepairOrderBrinenex OpenCar()
+	{
 		RepairOrderBrinenex order = Game.parkingRepairOrderList[0];
 		Run("call UI/MainButtons/Parking OnClick");
 		Run("frames 60");
@@ -105,14 +110,22 @@ public class GarageJobTests : GarageTest
 	[Fact]
 	public void BringsCarIntoGarage()
 	{
-		RepairOrderBrinenex order = BringCar();
+		SkipTutorial();
+		// The hood was taken off and the first dent fixed and painted on an earlier visit.
+		RepairOrderBrinenex order = Game.parkingRepairOrderList[0];
+		order.allOrderUnitBrinenex.First(u => u.unitDataId == 1).unitStatus = 0;
+		order.dirtsToFix[0].status = 2;
+		OpenCar();
 		Assert.Equal("Car_01(Clone)", Commands.Find("Garage/CarContainer").transform.GetChild(0).name);
 		Assert.Same(order, Game.currentRepairOrder);
 		Assert.Same(order, Car.repairOrder);
 		Assert.True(Car.enabled);
 		Assert.All(Car.bodyUnits, u => Assert.Contains(u.unitData, order.allOrderUnitBrinenex));
+		Assert.False(Unit("unit_hood_0").isAttached);
+		Assert.False(Unit("unit_hood_0").gameObject.activeSelf);
 		Assert.Equal(order.dirtsToFix.Count, Car.dirts.Count);
-		Assert.All(Car.dirts, d => Assert.True(d.gameObject.activeInHierarchy));
+		Assert.Equal(order.dirtsToFix.Count - 1, Car.dirts.Count(d => d.gameObject.activeInHierarchy));
+		Assert.False(Car.dirts.First(d => d.dirtDataId == 0).gameObject.activeSelf);
 		Assert.Equal("broken_engine1", Commands.Find("NGUI Sound").GetComponent<AudioSource>().clip.name);
 	}
 
@@ -263,14 +276,15 @@ public class GarageJobTests : GarageTest
 			Run("drag " + (int)(p.x - 80) + " " + (int)p.y + " " + (int)(p.x + 80) + " " + (int)p.y);
 		}
 		Assert.All(order.dirtsToFix, d => Assert.Equal(1, d.status));
+		int gold = Game.Gold, money = Game.Money;
 		Run("call UI/Repair/BodyGroup/ColorButton OnClick");
 		Run("call UI/Repair/ColorContainer/ColorTypes/Color_Standard OnClick");
 		Run("call UI/ColorBuyPopup OnBuyColorSet");
 		Assert.True(Save.colorsUnlocked[0]);
-		Assert.Equal(100 - GameLogic.GameLogicManager.ColorTypesCosts[0], Game.Gold);
+		Assert.Equal(gold - GameLogic.GameLogicManager.ColorTypesCosts[0], Game.Gold);
 		Run("call UI/Repair/ColorContainer/ColorScroll/ColorGrid/Color(Clone)#1 OnClick");
 		Run("frames 120");
-		Assert.Equal(50000 - 15, Game.Money);
+		Assert.Equal(money - 15, Game.Money);
 		Assert.Equal((1, 15, false), (order.colorId, order.PaintCost, order.isRusted));
 		Assert.All(order.dirtsToFix, d => Assert.Equal(2, d.status));
 		Assert.All(Car.GetComponent<ColorChange>().renderers, r => Assert.Equal(0f, r.material.GetFloat("_Rust")));

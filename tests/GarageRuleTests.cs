@@ -239,8 +239,7 @@ public class GarageRuleTests : GarageTest
 
 		// One value missing from the first group resets the whole group to a new game's values.
 		EasySerializer.SerializeObjectToFile(new OldSave(), SaveFile);
-		Restart();
-		Assert.Equal((50000, 100, 0, 2, "English", true, false), (Save.Money, Save.Gold, Save.ToolsLevel, Save.ParkingSize, Save.Language, Save.Sfx, Save.FasterTools));
-		Assert.Equal(0, Save.TutorialState);
+		SaveData r = (SaveData)EasySerializer.DeserializeObjectFromFile(SaveFile);
+		Assert.Equal((50000, 100, 0, 2, "English", true, false, 0), (r.Money, r.Gold, r.ToolsLevel, r.ParkingSize, r.Language, r.Sfx, r.FasterTools, r.TutorialState));
 	}
 }
