@@ -15,16 +15,12 @@ namespace UnityEngine
             get
             {
                 if (projectPath != null) return projectPath;
-                // Then from this file's folder at build time, for test runs built outside the project.
-                foreach (string start in new[] { Directory.GetCurrentDirectory(), SourceFolder() })
-                    for (var d = new DirectoryInfo(start); d != null; d = d.Parent)
-                        if (Directory.Exists(Path.Combine(d.FullName, "Assets"))) return projectPath = d.FullName;
+                for (var d = new DirectoryInfo(Directory.GetCurrentDirectory()); d != null; d = d.Parent)
+                    if (Directory.Exists(Path.Combine(d.FullName, "Assets"))) return projectPath = d.FullName;
                 return projectPath = Directory.GetCurrentDirectory();
             }
             set => projectPath = value;
         }
-
-        static string SourceFolder([System.Runtime.CompilerServices.CallerFilePath] string file = "") => Path.GetDirectoryName(file);
 
         // What Application.persistentDataPath returns; the PlayerPrefs file lives there.
         public static string PersistentDataPath
