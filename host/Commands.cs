@@ -161,7 +161,7 @@ public static class Commands
 		{
 			throw new ArgumentException("no asset " + path);
 		}
-		return typeof(Resources).GetMethods().First(m => m.Name == "Load" && m.IsGenericMethodDefinition).MakeGenericMethod(type).Invoke(null, new object[] { path });
+		return Resources.Load(path, type);
 	}
 
 	static object Parse(string s, Type type)

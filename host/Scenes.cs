@@ -32,7 +32,7 @@ public static class Scenes
 		Add<PersistenceData>(root("PersistenceData"));
 		foreach (Type t in new[] { typeof(HardwareButtonService), typeof(AdsManager), typeof(FlurryLogic), typeof(AppsFlyerLogic), typeof(TrophyManager), typeof(PromotionsManager), typeof(GameInput), typeof(RenridexAutorotation) })
 		{
-			AddComponent(root(t.Name), t);
+			root(t.Name).AddComponent(t);
 		}
 		GameObject iap = root("IAPurchase");
 		Add<IAPurchase>(iap, "ScreenIndicator", Go("ScreenIndicator", iap.transform));
@@ -438,11 +438,6 @@ public static class Scenes
 		return c;
 	}
 
-	static Component AddComponent(GameObject go, Type type)
-	{
-		return (Component)typeof(Scenes).GetMethod("Add", BindingFlags.NonPublic | BindingFlags.Static).MakeGenericMethod(type).Invoke(null, new object[] { go, new object[0] });
-	}
-
 	// A widget of the given type on a new child; a button is clickable (widget, collider, UIButton).
 	static T W<T>(Transform parent, string name) where T : Component
 	{
@@ -459,8 +454,7 @@ public static class Scenes
 		{
 			return Button(go, null);
 		}
-		Component w = AddComponent(go, type);
-		fill.Remove(w);
+		Component w = go.AddComponent(type);
 		if (w is UIScrollView)
 		{
 			Fill(w);

@@ -19,7 +19,7 @@ namespace UnityEngine
         public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
         public static Object Load(string path) => Load(path, typeof(Object));
 
-        internal static Object Load(string path, Type type)
+        public static Object Load(string path, Type type)
         {
             path = path.Replace('\\', '/').Trim('/');
             if (prefabs.TryGetValue(path, out GameObject prefab))
@@ -145,33 +145,26 @@ namespace UnityEngine
     {
         public bool useMipMap;
         public int antiAliasing = 1;
-        internal bool rendered;
         public static RenderTexture active { get; set; }
         public RenderTexture(int width, int height, int depth, RenderTextureFormat format) { this.width = width; this.height = height; }
     }
 
     public class Texture2D : Texture
     {
-        byte[] pixels; // RGBA, 4 bytes a pixel, blank
-
+        // Its pixels (RGBA) are blank: nothing is drawn, so nothing ever writes one.
         internal Texture2D(int width, int height) : this(width, height, TextureFormat.ARGB32, false) { }
-        public Texture2D(int width, int height, TextureFormat format, bool mipChain) => Resize(width, height);
-        void Resize(int w, int h) { width = w; height = h; pixels = new byte[w * h * 4]; }
+        public Texture2D(int width, int height, TextureFormat format, bool mipChain) { this.width = width; this.height = height; }
 
-        // Reads the active render target, which nothing draws into: the rectangle becomes blank.
-        public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps)
-        {
-            for (int y = destY; y < Math.Min(height, destY + (int)source.height); y++)
-                for (int x = destX; x < Math.Min(width, destX + (int)source.width); x++)
-                    Array.Clear(pixels, (y * width + x) * 4, 4);
-        }
+        // Reads the active render target, which nothing draws into: the rectangle stays blank.
+        public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps) { }
         public void Apply() { } // uploads to the graphics device, which there is none of
 
         public byte[] EncodeToPNG()
         {
             var raw = new MemoryStream();
+            var row = new byte[width * 4];
             using (var z = new ZLibStream(raw, CompressionLevel.Optimal, true))
-                for (int y = height - 1; y >= 0; y--) { z.WriteByte(0); z.Write(pixels, y * width * 4, width * 4); }
+                for (int y = 0; y < height; y++) { z.WriteByte(0); z.Write(row); }
             var png = new MemoryStream();
             png.Write(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 });
             var ihdr = new byte[13];
@@ -187,7 +180,7 @@ namespace UnityEngine
         public bool LoadImage(byte[] data)
         {
             if (data == null || data.Length < 24 || data[0] != 137 || data[1] != 80 || data[2] != 78 || data[3] != 71) return false;
-            Resize(BE(data, 16), BE(data, 20));
+            width = BE(data, 16); height = BE(data, 20);
             return true;
         }
 

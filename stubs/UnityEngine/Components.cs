@@ -124,7 +124,7 @@ namespace UnityEngine
             return new Vector3((v.x / (v.z * TanHalf * aspect) + 1f) * 0.5f * Screen.width, (v.y / (v.z * TanHalf) + 1f) * 0.5f * Screen.height, v.z);
         }
 
-        public void Render() { if (targetTexture != null) targetTexture.rendered = true; } // draws nothing: the target stays blank
+        public void Render() { } // draws nothing: the target stays blank
     }
 
     public class Renderer : Component
@@ -189,8 +189,8 @@ namespace UnityEngine
             foreach (Component c in Engine.ActiveComponents())
             {
                 if (!(c is BoxCollider box) || !box.enabled) continue;
-                Vector3 o = box.transform.InverseTransformPoint(ray.origin) - box.center;
-                Vector3 d = box.transform.InverseTransformPoint(ray.origin + ray.direction) - box.transform.InverseTransformPoint(ray.origin);
+                Vector3 start = box.transform.InverseTransformPoint(ray.origin), o = start - box.center;
+                Vector3 d = box.transform.InverseTransformPoint(ray.origin + ray.direction) - start;
                 Vector3 h = box.size * 0.5f;
                 float tMin = 0f, tMax = float.MaxValue;
                 if (!Slab(o.x, d.x, h.x, ref tMin, ref tMax) || !Slab(o.y, d.y, h.y, ref tMin, ref tMax) || !Slab(o.z, d.z, h.z, ref tMin, ref tMax)) continue;

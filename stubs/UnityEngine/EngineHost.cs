@@ -54,7 +54,6 @@ namespace UnityEngine
         public static void SetPointer(Vector3 screenPosition, bool held) { Input.pendingPosition = screenPosition; Input.pendingHeld = held; }
         public static void PressKey(KeyCode key) => Input.pendingKeys.Add(key);
         public static void SetScroll(float delta) => Input.pendingScroll = delta;
-        public static void SetScreen(int width, int height) { Screen.width = width; Screen.height = height; }
 
         public static GameObject[] SceneRoots() => Engine.roots.ToArray();
 
@@ -69,7 +68,7 @@ namespace UnityEngine
             Engine.frame = 0;
             Time.time = 0; Time.deltaTime = 0; Time.timeScale = 1f;
             Input.pendingPosition = Input.position = Vector3.zero;
-            Input.pendingHeld = Input.held = Input.wasHeld = false;
+            Input.pendingHeld = Input.held = false;
             Input.pendingScroll = Input.scroll = 0;
             Input.pendingKeys.Clear(); Input.keys.Clear();
             QuitRequested = false;

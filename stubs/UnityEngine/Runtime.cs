@@ -383,7 +383,7 @@ namespace UnityEngine
     public static class Input
     {
         internal static Vector3 pendingPosition, position;
-        internal static bool pendingHeld, held, wasHeld;
+        internal static bool pendingHeld, held;
         internal static float pendingScroll, scroll;
         internal static readonly HashSet<KeyCode> pendingKeys = new HashSet<KeyCode>(), keys = new HashSet<KeyCode>();
         static readonly Touch[] touches = new Touch[0];
@@ -391,15 +391,13 @@ namespace UnityEngine
         internal static void Latch()
         {
             position = pendingPosition;
-            wasHeld = held; held = pendingHeld;
+            held = pendingHeld;
             scroll = pendingScroll; pendingScroll = 0;
             keys.Clear(); keys.UnionWith(pendingKeys); pendingKeys.Clear();
         }
 
         public static Vector3 mousePosition => position;
         public static bool GetMouseButton(int button) => button == 0 && held;
-        public static bool GetMouseButtonDown(int button) => button == 0 && held && !wasHeld;
-        public static bool GetMouseButtonUp(int button) => button == 0 && !held && wasHeld;
         public static bool GetKeyDown(KeyCode key) => keys.Contains(key);
         public static Vector2 mouseScrollDelta => new Vector2(0, scroll);
         public static int touchCount => touches.Length;
@@ -410,8 +408,8 @@ namespace UnityEngine
 
     public static class Screen
     {
-        public static int width { get; internal set; } = 1280;
-        public static int height { get; internal set; } = 720;
+        public static int width { get; } = 1280;
+        public static int height { get; } = 720;
         public static ScreenOrientation orientation { get; set; } = ScreenOrientation.AutoRotation;
         public static bool autorotateToPortrait { get; set; }
         public static bool autorotateToPortraitUpsideDown { get; set; }
