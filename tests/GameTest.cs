@@ -53,6 +53,16 @@ public abstract class GameTest : IDisposable
 		return Commands.Find(path).GetComponent<T>();
 	}
 
+	protected static string Text(string path)
+	{
+		return Get<UILabel>(path).text.Trim();
+	}
+
+	protected static bool Active(string path)
+	{
+		return Commands.Find(path).activeInHierarchy;
+	}
+
 	protected static GameLogic Game
 	{
 		get { return MonoBehaviourSingleton<GameLogic>.Instance; }

@@ -11,10 +11,6 @@ using Xunit;
 
 public class MetaJobTests : GameTest
 {
-	static bool Active(string path) => Commands.Find(path).activeInHierarchy;
-
-	static string Text(string path) => Get<UILabel>(path).text;
-
 	static bool Shown(string path) => Commands.Find(path).activeSelf;
 
 	[Fact]

@@ -32,16 +32,6 @@ public abstract class TradeTest : GameTest
 		Run("frames " + frames);
 	}
 
-	protected static string Text(string path)
-	{
-		return Get<UILabel>(path).text.Trim();
-	}
-
-	protected static bool Active(string path)
-	{
-		return Commands.Find(path).activeInHierarchy;
-	}
-
 	// Paths of the active copies named `clone` under `parent` (list rows, barn buttons).
 	protected static List<string> Rows(string parent, string clone)
 	{
