@@ -839,6 +839,10 @@ public class CarBrinenex : MonoBehaviour {
         {
             unit.SetAssemblyMode(true);
         }
+        foreach (UnitBrinenex unit in bodyUnits)
+        {
+            unit.SetAssemblyMode(true);
+        }
 
         if (selectedUnit != null && selectedUnit.isSelected)
         {
@@ -859,6 +863,10 @@ public class CarBrinenex : MonoBehaviour {
         if (GameLogic.isAtachingDetaching) { return; }
 
         foreach (UnitBrinenex unit in engineUnits)
+        {
+            unit.SetAssemblyMode(false);
+        }
+        foreach (UnitBrinenex unit in bodyUnits)
         {
             unit.SetAssemblyMode(false);
         }

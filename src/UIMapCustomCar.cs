@@ -112,6 +112,7 @@ public class UIMapCustomCar : MonoBehaviour {
             GameLogic.Instance.Gold -= GameLogic.GameLogicManager.CarSerchPrice(currentSelected.carDataPreset.chance);
             MapBarnLogic newBarn = new MapBarnLogic(currentSelected.carDataPreset.carLevel, currentSelected.carDataPreset.carDataId);
             PersistenceData.Instance.SaveData.MapBarns.Add(newBarn);
+            MapBarnLogic.FixBarnsIs(newBarn);
             PersistenceData.Instance.Save();
             UIManager.Instance.MapUI.GetComponent<MapUI>().AddBarnToMap(newBarn);
             // Closed before the buy popup opens, so this panel's OnDisable popup-state reset runs

@@ -250,6 +250,7 @@ public class UIUnitSorage : MonoBehaviour {
 				GameLogic.Instance.Money += (int) (((float)selectedUnitStorage.unitDataBrinenex.unitDataPreset.price) * (float)selectedUnitStorage.unitDataBrinenex.unitStatus / 100);
 				MonoBehaviourSingleton<PersistenceData>.Instance.SaveData.trophyList[6] ++;
 				TrophyManager.Instance.OnTrophy(TrophyType.PartsSellCount);
+				marketPopup.OnClose();
 			}
 			GameLogic.Instance.unitWarehouseStorage.RemoveUnitFromStorage(selectedUnitStorage.unitDataBrinenex);
 			// The row is removed here so the later rebuild does not reuse a row for the sold part.

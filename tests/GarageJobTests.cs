@@ -232,6 +232,22 @@ public class GarageJobTests : GarageTest
 		Assert.True(cover.isAttached);
 		Assert.Equal(90, cover.unitData.unitStatus);
 		Assert.NotEqual(90, Assert.Single(Game.unitWarehouseStorage.ShowStorageList()).unitStatus);
+
+		// A body part taken off in the body view goes back on the same way.
+		ShowEngine();
+		Run("call UI/Repair/EngineAssembly OnClick");
+		UnitBrinenex hood = Unit("unit_hood_0");
+		int status = hood.unitData.unitStatus;
+		Hold(hood, "1.2");
+		Run("frames 60");
+		Assert.False(hood.isAttached);
+		Run("call UI/Repair/EngineDisassembly OnClick");
+		Hold(hood, "1");
+		Run("frames 60");
+		Run("call " + PathOf(Rows().First(r => r.unitDataBrinenex.unitDataId == hood.unitData.unitDataId).gameObject) + " OnClick");
+		Run("frames 60");
+		Assert.True(hood.isAttached);
+		Assert.Equal(status, hood.unitData.unitStatus);
 	}
 
 	static UIUnitStorageElement[] Rows()

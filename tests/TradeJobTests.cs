@@ -109,6 +109,7 @@ public class TradeJobTests : TradeTest
 		Click(Row("UI/Warehouse/scroll/Parts", "Part(Clone)", "unit_cylinder_head"), 2);
 		Assert.Equal("ui_sellpart", Text("UI/MarketPopup/topLabel"));
 		Click("UI/MarketPopup/Yes");
+		Click("UI/MarketPopup/Yes");
 		Assert.Equal(50000 + head / 2, Save.Money);
 		Assert.Equal("3/100", Text("UI/Warehouse/storageSize"));
 
@@ -254,11 +255,18 @@ public class TradeJobTests : TradeTest
 		Click(path, 2);
 		int cost = (100 - car.chance) * 2;
 		Assert.Equal(cost.ToString(), Text("UI/MapSpecialCar/serchPrice"));
+		// Every slot the new barn can draw is held by another barn.
+		for (int i = 0; i < 15; i++)
+		{
+			if (i == Save.MapBarns.Count) Save.MapBarns.Add(new MapBarnLogic(0));
+			Save.MapBarns[i].MapPositionId = i;
+		}
 		Click("UI/MapSpecialCar/Deliver");
 		Assert.Equal(100 - cost, Save.Gold);
 		MapBarnLogic barn = Save.MapBarns.Last();
 		Assert.Equal(1, barn.GetBarnCar(0).carDataId);
 		Assert.Equal(9, barn.barnSpriteId);
+		Assert.DoesNotContain(Save.MapBarns, b => b != barn && b.MapPositionId == barn.MapPositionId);
 		Assert.True(Active("UI/MapBuyPopup"));
 		Assert.Equal(car.name, Text("UI/MapBuyPopup/Car0/carNameLabel"));
 	}
