@@ -1,6 +1,6 @@
 // The start's commands, one a line: frames N · call <path> <method> [args] · set <path or
-// Resources:path> <field> <value> · tap x y · drag x1 y1 x2 y2 · hold x y seconds · back ·
-// show [path] · quit. A path is object names joined by '/' from a scene root; `name#2` is the third
+// Resources:path> <field> <value> · tap x y · drag x1 y1 x2 y2 · hold x y seconds · scroll delta ·
+// back · show [path] · quit. A path is object names joined by '/' from a scene root; `name#2` is the third
 // child of that name.
 using System;
 using System.Collections.Generic;
@@ -30,6 +30,7 @@ public static class Commands
 				case "drag": Pointer(Point(a, 1), Point(a, 3), 10); break;
 				case "hold": Pointer(Point(a, 1), Point(a, 1), (int)(float.Parse(a[3], CultureInfo.InvariantCulture) * 60)); break;
 				case "back": EngineHost.PressKey(KeyCode.Escape); Frames(1); break;
+				case "scroll": EngineHost.SetScroll(float.Parse(a[1], CultureInfo.InvariantCulture)); Frames(1); break;
 				case "show": Show(a.Length > 1 ? Find(a[1]) : null, output); break;
 				case "quit": return false;
 				default: output.WriteLine("unknown command: " + a[0]); break;
@@ -175,6 +176,10 @@ public static class Commands
 			GameObject go = Find(s);
 			return type == typeof(GameObject) ? go : Components(go).First(type.IsInstanceOfType);
 		}
+		if (typeof(UnityEngine.Object).IsAssignableFrom(type))
+		{
+			return Resources.Load(s, type) ?? throw new ArgumentException("no asset " + s);
+		}
 		if (type == typeof(Vector3))
 		{
 			float[] v = s.Split(',').Select(x => float.Parse(x, CultureInfo.InvariantCulture)).ToArray();
@@ -183,7 +188,7 @@ public static class Commands
 		return Convert.ChangeType(s, type, CultureInfo.InvariantCulture);
 	}
 
-	// The console picture of the screen: active objects as an indented tree, with label texts,
+	// The console picture of the screen: active objects as an indented tree, with label and text texts,
 	// toggle and bar values.
 	static void Show(GameObject go, TextWriter output)
 	{
@@ -201,11 +206,12 @@ public static class Commands
 		}
 		string line = new string(' ', 2 * depth) + go.name;
 		UILabel label = go.GetComponent<UILabel>();
+		UnityEngine.UI.Text text = go.GetComponent<UnityEngine.UI.Text>();
 		UIToggle toggle = go.GetComponent<UIToggle>();
 		UIProgressBar bar = go.GetComponent<UIProgressBar>();
-		if (label != null)
+		if (label != null || text != null)
 		{
-			line += " \"" + label.text.Replace("\n", "\\n") + "\"";
+			line += " \"" + (label != null ? label.text : text.text).Replace("\n", "\\n") + "\"";
 		}
 		if (toggle != null)
 		{

@@ -170,7 +170,7 @@ public static class Scenes
 		GameObject mapButtons = Add<UIMapButtons>(Go("MapButtons", u, false)).gameObject;
 		Btn(mapButtons.transform, "Back", m.OnBackMap);
 		Btn(mapButtons.transform, "SpecialCar", m.OnSpecialFind);
-		UIButton mapRefresh = Btn(u, "MapRefresh", m.OnRefreshBarns);
+		UIButton mapRefresh = Btn(map.transform, "MapRefresh", m.OnRefreshBarns);
 		mapRefresh.gameObject.SetActive(false);
 
 		UIMapBuyPopup mapBuy = Panel<UIMapBuyPopup>(u, "MapBuyPopup");
@@ -317,6 +317,7 @@ public static class Scenes
 				"LogFlurryStep", true, "FlurryDescription", "Tutorial step " + i, "FlurryStep", i);
 		}
 		Fill();
+		EventDelegate.Add(market.curentCarCheck.onChange, market.ReorderChilds);
 
 		gl = Add<GameLogic>(root("GameLogic"), "carContainer", carContainer);
 		GameObject camLogic = root("CameraLogic");

@@ -201,6 +201,8 @@ public class MetaJobTests : GameTest
 		Assert.False(Camera.main.GetComponent<TonemappingColorGrading>().colorGrading.enabled);
 		PostProcessingProfile profile = Get<UIOptions>("UI/Options").postProcessingProfile;
 		Assert.True(profile.vignette.enabled && profile.chromaticAberration.enabled);
+		Restart();
+		Assert.Equal("French", Localization.language);
 
 		UM_InAppPurchaseManager.MarkPurchasedForTest(DeclarationsIAP.IAP_GOLD2);
 		int gold = Game.Gold;

@@ -192,7 +192,7 @@ public class TradeJobTests : TradeTest
 		Assert.All(barns, b => Assert.StartsWith("03:59:", Text(b + "/timeLabel")));
 		Assert.Equal("--:--:--", Text("UI/Map/RefreshTimer"));
 
-		Click("UI/MapRefresh", 2);
+		Click("UI/Map/MapRefresh", 2);
 		Assert.True(Active("UI/FindNewBarnPopup"));
 		Assert.Equal("20", Text("UI/FindNewBarnPopup/GoldCostLabel"));
 		Assert.Equal("--:--:--", Text("UI/FindNewBarnPopup/nextBarnLabel"));

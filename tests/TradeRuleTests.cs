@@ -99,7 +99,7 @@ public class TradeRuleTests : TradeTest
 		Open("OnMap");
 		Assert.Equal(3, Save.MapBarns.Count);
 		Assert.StartsWith("00:29:", Text("UI/Map/RefreshTimer"));
-		Click("UI/MapRefresh", 2);
+		Click("UI/Map/MapRefresh", 2);
 		Assert.StartsWith("00:29:", Text("UI/FindNewBarnPopup/nextBarnLabel"));
 		Run("call UI/FindNewBarnPopup OnClose");
 

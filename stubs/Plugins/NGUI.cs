@@ -47,7 +47,18 @@ public class EventDelegate
 
 public static class Localization
 {
-	public static string language = "English";
+	static string mLanguage = "English";
+
+	// As NGUI's, the language set is stored in PlayerPrefs under "Language".
+	public static string language
+	{
+		get { return mLanguage; }
+		set
+		{
+			mLanguage = value;
+			PlayerPrefs.SetString("Language", value);
+		}
+	}
 
 	// The game ships no translation tables, so a key's text is the key itself (NGUI's answer for a
 	// missing key).
@@ -196,10 +207,18 @@ public class UIButton : UIButtonColor
 public class UIToggle : MonoBehaviour
 {
 	public bool value;
+	public List<EventDelegate> onChange = new List<EventDelegate>();
 
 	public void Set(bool state, bool notify)
 	{
 		value = state;
+	}
+
+	// NGUI's click message: a tap flips the value and runs the onChange list.
+	void OnClick()
+	{
+		value = !value;
+		EventDelegate.Execute(onChange);
 	}
 }
 

@@ -438,7 +438,8 @@ namespace UnityEngine
     public static class Gizmos
     {
         public static Color color { get; set; }
-        public static void DrawLine(Vector3 from, Vector3 to) { } // editor drawing: nothing is drawn
+        // No scene view here: each line is written to the log with its colour and both ends.
+        public static void DrawLine(Vector3 from, Vector3 to) => Console.WriteLine("Gizmo line " + color + " from " + from + " to " + to);
     }
 
     public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, WP8Player = 26, WSAPlayerARM = 20 }
