@@ -429,15 +429,13 @@ public class CameraLogic:MonoBehaviourSingleton<CameraLogic>
     }
 
     //renders the car with the render camera and saves it to a file
-    string fileName;
     public void ScreenCarToFile(string fName)
     {
-        fileName = fName;
-        // A second call before the coroutine writes replaces fileName for both.
-        StartCoroutine("RenderToTexture");
+        // Each call renders with its own file name, even two in one frame.
+        StartCoroutine(RenderToTexture(fName));
     }
 
-    public IEnumerator RenderToTexture( )
+    public IEnumerator RenderToTexture(string fileName)
     {  
         renderTextCamera.gameObject.SetActive(true);
         // Rendering after end of frame keeps the render camera from disturbing the frame in
@@ -445,7 +443,7 @@ public class CameraLogic:MonoBehaviourSingleton<CameraLogic>
         yield return new WaitForEndOfFrame();
 
         Vector2 size = renderSize;
-        // Creates a new RenderTexture on each call and never releases it here.
+        // Creates a new RenderTexture on each call and destroys it once the file is written.
         rtexture = new RenderTexture((int)size.x,(int)size.y,32,RenderTextureFormat.ARGB32);
         rtexture.useMipMap = false;
         rtexture.antiAliasing = 1;
@@ -461,6 +459,9 @@ public class CameraLogic:MonoBehaviourSingleton<CameraLogic>
     	byte[] bytes = shot.EncodeToPNG( );
     	File.WriteAllBytes(Application.persistentDataPath + "/" + fileName, bytes);
         renderTextCamera.gameObject.SetActive(false);
+        renderTextCamera.targetTexture = null;
+        Destroy(rtexture);
+        Destroy(shot);
       
       	Debug.Log("CarSPRITE CREATED");
       	yield return null;

@@ -424,7 +424,7 @@ public class CarBrinenex : MonoBehaviour {
                         else if (bodyUnits.Contains(colliderInfo.unit))
                         {
 
-                            if (selectedGroup != engineContainer.transform)
+                            if (selectedGroup != bodyContainer.transform)
                             {
                                 SelectGroup(bodyContainer.transform, false);
                                 CameraLogic.Instance.SetPivotPos(colliderInfo.GetPivot().position, false, false);
@@ -930,7 +930,10 @@ public class CarBrinenex : MonoBehaviour {
             engineGo = LoadEngine(Declarations.GetEngineName(engineType));
             LoadAndSetUnits(engineUnits);
         }
-        engineGo.SetActive(true);
+        if (engineGo != null)
+        {
+            engineGo.SetActive(true);
+        }
 
         // Falls back to scanning the container if the engine could not be loaded.
         if (engineUnits == null || engineUnits.Count <= 0)

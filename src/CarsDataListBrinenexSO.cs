@@ -49,7 +49,8 @@ public class CarsDataListBrinenexSO : ScriptableObject {
         // A copy of the old list is kept so sprites already assigned can survive when the sprite
         // manager can't find the named one.
         List<CarDataPresetBrinenex> blankCarList = new List<CarDataPresetBrinenex>(carList);
-        carList.Clear();
+        // Rows are read into a new list, so a row that fails to parse leaves carList as it was.
+        List<CarDataPresetBrinenex> loadedCarList = new List<CarDataPresetBrinenex>();
 
         for (int i = 1; i < cols; i++)
         {
@@ -91,8 +92,10 @@ public class CarsDataListBrinenexSO : ScriptableObject {
             car.chance = int.Parse(grid[8, i]);
             car.carBodyPrice = int.Parse(grid[9, i]);
             car.carEnginePartsPrice = int.Parse(grid[10, i]);
-            carList.Add(car);
+            loadedCarList.Add(car);
         }
+        carList.Clear();
+        carList.AddRange(loadedCarList);
         Debug.LogError("LOAD CAR_DATA TO CSV :OK");
     }
 

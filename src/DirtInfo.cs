@@ -58,6 +58,11 @@ public class DirtInfo : MonoBehaviour
         decal.createDecalOnStart = true;
     }
 
+    void OnDestroy()
+    {
+        Destroy(material);
+    }
+
     public void RemoveDecal()
     {
         if(decal == null)
@@ -151,8 +156,8 @@ public class DirtInfo : MonoBehaviour
     }
 
     /// <summary>
-    /// Entering status 1 always counts toward the trophy, even when withEffect is false, so repeat
-    /// calls count again.
+    /// Entering status 1 counts toward the trophy, even when withEffect is false; restoring a dirt
+    /// already at 1 does not count again.
     /// </summary>
     public void SetStatus(int status, bool withEffect = true)
     {
@@ -165,8 +170,11 @@ public class DirtInfo : MonoBehaviour
         }
         else if (status == 1)//szpachla
         {
-            MonoBehaviourSingleton<PersistenceData>.Instance.SaveData.trophyList[5]++;
-            ASingleton<TrophyManager>.Instance.OnTrophy(TrophyType.DirtRemoveCount);
+            if (GetStatus() != 1)
+            {
+                MonoBehaviourSingleton<PersistenceData>.Instance.SaveData.trophyList[5]++;
+                ASingleton<TrophyManager>.Instance.OnTrophy(TrophyType.DirtRemoveCount);
+            }
             if (withEffect)
             {
                 SetSzpachled();

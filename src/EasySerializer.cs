@@ -7,11 +7,12 @@ public class EasySerializer
     {
         SetEnvironmentVariables();
 
-        Stream stream    = File.Open(filePath, FileMode.Create);
-        BinaryFormatter formatter = new BinaryFormatter();
-        formatter.Binder = new VersionDeserializationBinder();
-        formatter.Serialize(stream, serializableObject);
-        stream.Close();
+        using (Stream stream = File.Open(filePath, FileMode.Create))
+        {
+            BinaryFormatter formatter = new BinaryFormatter();
+            formatter.Binder = new VersionDeserializationBinder();
+            formatter.Serialize(stream, serializableObject);
+        }
     }
 
     public static object DeserializeObjectFromFile(string filePath)
@@ -37,8 +38,11 @@ public class EasySerializer
         BinaryFormatter formatter = new BinaryFormatter();
         formatter.Binder = new VersionDeserializationBinder();
 
-        object result = formatter.Deserialize(stream);
-        stream.Close();
+        object result;
+        using (stream)
+        {
+            result = formatter.Deserialize(stream);
+        }
 
         return result;
     }

@@ -67,8 +67,9 @@ public class Helper
         int timeInHours = (int)timeInSeconds / 3600;
         if (timeInHours == 0)
         {
-            // ToMinutesTime does not pad minutes, so 65 seconds gives "00:1:05".
-            return "00:"+ToMinutesTime(timeInSeconds);
+            // ToMinutesTime does not pad minutes, so one zero is added below ten minutes: 65 seconds
+            // gives "00:01:05".
+            return "00:" + (timeInSeconds < 600 ? "0" : "") + ToMinutesTime(timeInSeconds);
         }
         timeInSeconds -= timeInHours * 3600;
         int timeInMinutes = (int)timeInSeconds / 60; ;
@@ -127,8 +128,7 @@ public class Helper
     public static Vector3 GetGlobalCenter(GameObject group)
     {
         int count = 0;
-        // Averages only leaf transforms, and it sums their localPosition values, each relative to
-        // its own parent.
+        // Averages the world positions of the leaf transforms only.
         Vector3 outcenter = GetGlobalCenter(group.transform, ref count);
         return outcenter/count;
     }
@@ -138,7 +138,7 @@ public class Helper
         if (transform.childCount == 0)
         {
             count++;
-            return transform.localPosition;
+            return transform.position;
         }
 
         Vector3 center = new Vector3(0, 0, 0);

@@ -95,12 +95,10 @@ public class MapBarnLogic
 		}
 		for (int i = 0; i < 3; i++)
 		{
-			// The int Range upper bound is exclusive, so the last preset in the pool is never
-			// drawn; with one preset left, Range(0,0) returns 0.
-			int id = UnityEngine.Random.Range(0, tmpCarsPreset.Count - 1);
-			// The barn price drops to the cheapest car drawn, but the check uses the full parts
-			// price while the stored price uses parts scaled by damage.
-			if (tmpCarsPreset[id].carBodyPrice + tmpCarsPreset[id].carEnginePartsPrice < BarnPrice)
+			// The int Range upper bound is exclusive, so any preset in the pool can be drawn.
+			int id = UnityEngine.Random.Range(0, tmpCarsPreset.Count);
+			// The barn price drops to the cheapest car drawn, its parts price scaled by damage.
+			if (tmpCarsPreset[id].carBodyPrice + (int)(tmpCarsPreset[id].carEnginePartsPrice * PartsDamage) < BarnPrice)
 			{
 				BarnPrice = tmpCarsPreset[id].carBodyPrice + (int)(tmpCarsPreset[id].carEnginePartsPrice * PartsDamage);
 			}

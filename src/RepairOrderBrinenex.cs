@@ -176,8 +176,12 @@ public class RepairOrderBrinenex
         {
             status += (dirtsToFix[i].status / 2f);
         }
-        // If dirtsToFix is empty this divides by zero and gives NaN; each dirt counts half its
-        // status, so an order needs dirt status 200 to reach 100.
+        // An order with no dirt (a theft) has nothing to clean and counts as clean; each dirt counts
+        // half its status, so an order needs dirt status 200 to reach 100.
+        if (dirtsToFix.Count == 0)
+        {
+            return 1f;
+        }
         status /= dirtsToFix.Count;
         return status;
     }

@@ -67,14 +67,6 @@ public class SaveData : ISerializable {
             Gold = (int)info.GetValue("m_gold", typeof(int));
             ToolsLevel = (int)info.GetValue("m_tools", typeof(int));
             RepairedCars = (int)info.GetValue("m_cars", typeof(int));
-
-
-            Language = (string)info.GetValue("m_lang", typeof(string));
-
-
-            TutorialState = (int)info.GetValue("m_tutorial", typeof(int));
-            FasterTools = (bool)info.GetValue("m_f_tools", typeof(bool));
-            VipBundle = (bool)info.GetValue("m_vip", typeof(bool));
         } catch (Exception) {
             CameraRotate = true;
             Version = 1f;
@@ -85,9 +77,28 @@ public class SaveData : ISerializable {
             Gold = 100;
             ToolsLevel = 0;
             RepairedCars = 0;
-            TutorialState = 0;
+        }
+
+        // Keys added in later versions each fall back on their own, so an older save keeps the
+        // rest.
+        try {
+            Language = (string)info.GetValue("m_lang", typeof(string));
+        } catch (Exception) {
             Language = "English";
+        }
+        try {
+            TutorialState = (int)info.GetValue("m_tutorial", typeof(int));
+        } catch (Exception) {
+            TutorialState = 0;
+        }
+        try {
+            FasterTools = (bool)info.GetValue("m_f_tools", typeof(bool));
+        } catch (Exception) {
             FasterTools = false;
+        }
+        try {
+            VipBundle = (bool)info.GetValue("m_vip", typeof(bool));
+        } catch (Exception) {
             VipBundle = false;
         }
 

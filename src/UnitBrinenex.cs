@@ -780,9 +780,10 @@ public class UnitBrinenex : MonoBehaviour {
 				}
 			}
 
-			// World-space bounds size rotated by the part rotation into the collider space.
-			bc.size = (transform.rotation) * b.size;
-			bc.center = Vector3.zero;
+			// World-space bounds turned back into the collider space, sizes kept positive.
+			Vector3 size = Quaternion.Inverse(bc.transform.rotation) * b.size;
+			bc.size = new Vector3(Mathf.Abs(size.x), Mathf.Abs(size.y), Mathf.Abs(size.z));
+			bc.center = bc.transform.InverseTransformPoint(b.center);
 		}
 	}
 }

@@ -45,7 +45,7 @@ using System;
         public UnitDataBrinenex(int presetId, int subId)
         {
             UnitDataManagerBrinenex udm = GameLogic.UnitDataManager;
-            // Without a manager no preset is set, so line 720 reads unitName through the lazy
+            // Without a manager no preset is set, so the name below is read through the lazy
             // getter, which may still be null.
             if (udm != null)
             {
@@ -56,8 +56,8 @@ using System;
                     UnityEngine.Debug.Log("No preset found with Id: " + presetId);
             }
             unitSubId = subId;
-            // A missing preset makes this throw even though it was only logged above.
-            LocalizedName = Localization.Get(unitDataPreset.unitName);
+            // A missing preset, only logged above, leaves the name empty.
+            LocalizedName = unitDataPreset != null ? Localization.Get(unitDataPreset.unitName) : string.Empty;
             unitStatus = 100;
         }
 
@@ -97,8 +97,8 @@ using System;
             unitDataId = unitData_.unitDataId;
             unitStatus = unitData_.unitStatus;
             unitSubId = unitData_.unitSubId;
-            // This throws when no preset can be found for the id.
-            LocalizedName = Localization.Get(unitDataPreset.unitName);
+            // The name stays empty when no preset can be found for the id.
+            LocalizedName = unitDataPreset != null ? Localization.Get(unitDataPreset.unitName) : string.Empty;
         }
 #endregion Constructors
 

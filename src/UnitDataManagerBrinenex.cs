@@ -67,13 +67,13 @@ public class UnitDataManagerBrinenex : ScriptableObject
         // The old list is copied before clearing so a row whose sprite name no longer resolves can
         // keep the sprite it had under the same id.
         var oldList = new List<UnitDataPresetBrinenex>(unitDataPresetList);
-        unitDataPresetList.Clear();
+        var loadedList = new List<UnitDataPresetBrinenex>();
         // Row 0 holds the headers written by SaveToCSV, so data starts at row 1.
         for (int i = 1; i < countX; i++)
         {
             UnitDataPresetBrinenex data = new UnitDataPresetBrinenex();
-            // int.Parse and Enum.Parse throw on a malformed cell, which aborts the load after the
-            // list was cleared and leaves only the rows read so far.
+            // int.Parse and Enum.Parse throw on a malformed cell, which aborts the load before the
+            // list is replaced, so it keeps every preset it had.
             data.unitDataPresetId = int.Parse(grid[0, i]);
             var unitDataPreset = oldList.Find((UnitDataPresetBrinenex p) => p.unitDataPresetId == data.unitDataPresetId);
             Sprite defaultSprite = unitDataPreset != null ? unitDataPreset.sprite : null;
@@ -109,8 +109,10 @@ public class UnitDataManagerBrinenex : ScriptableObject
                 // initialised by UnitDataPresetBrinenex itself.
                 data.subIdCount.Add(val);
             }
-            unitDataPresetList.Add(data);
+            loadedList.Add(data);
         }
+        unitDataPresetList.Clear();
+        unitDataPresetList.AddRange(loadedList);
         Debug.Log("Load Success");
     }
 

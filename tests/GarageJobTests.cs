@@ -292,6 +292,10 @@ public class GarageJobTests : GarageTest
 			Run("drag " + (int)(p.x - 80) + " " + (int)p.y + " " + (int)(p.x + 80) + " " + (int)p.y);
 		}
 		Assert.All(order.dirtsToFix, d => Assert.Equal(1, d.status));
+		// Filled dents count once toward the trophy, not again when the car is brought back.
+		long filled = Save.trophyList[(int)TrophyType.DirtRemoveCount];
+		OpenCar();
+		Assert.Equal(filled, Save.trophyList[(int)TrophyType.DirtRemoveCount]);
 		int gold = Game.Gold, money = Game.Money;
 		Run("call UI/Repair/BodyGroup/ColorButton OnClick");
 		Run("call UI/Repair/ColorContainer/ColorTypes/Color_Standard OnClick");
@@ -308,11 +312,13 @@ public class GarageJobTests : GarageTest
 		// With the broken parts replaced the car is finished, and its photo makes the trophy card.
 		order.allOrderUnitBrinenex.AddRange(order.repairOrderUnitBrinenex.Select(u => new UnitDataBrinenex(u.unitDataId, u.unitSubId)));
 		Run("frames 2");
-		string card = Application.persistentDataPath + "/trophy_car1.png";
+		string card = Application.persistentDataPath + "/trophy_car1.png", sprite = Application.persistentDataPath + "/" + order.carSpriteFileName;
 		File.Delete(card);
+		File.Delete(sprite);
 		Run("call UI/Repair/BodyGroup/FotoButton OnClick");
+		Run("call Garage/CarContainer/Car_01(Clone) SaveCarSprite");
 		Run("frames 2");
-		Assert.True(File.Exists(card));
+		Assert.True(File.Exists(card) && File.Exists(sprite));
 		Assert.True(Save.cardsList[1]);
 	}
 

@@ -58,6 +58,7 @@ public class GarageRuleTests : GarageTest
 		Assert.InRange(stolen.unitStatus, 40, 79);
 		Assert.Empty(theft.dirtsToFix);
 		Assert.False(theft.isRusted);
+		Assert.InRange(theft.GetReparirStatus(), 50, 100);
 
 		RepairOrderBrinenex wreck = Game.AddCarToParking(2, 3, 7000, -2f);
 		Assert.Equal(1, wreck.repairOrderUnitBrinenex[0].unitDataId);
@@ -237,9 +238,9 @@ public class GarageRuleTests : GarageTest
 		Assert.NotEmpty(Save.MapBarns);
 		Assert.True(DateTime.Now - Save.LastBarnBuy < TimeSpan.FromMinutes(1));
 
-		// One value missing from the first group resets the whole group to a new game's values.
+		// A save from before VIP keeps its money and progress; only the VIP value falls back.
 		EasySerializer.SerializeObjectToFile(new OldSave(), SaveFile);
 		SaveData r = (SaveData)EasySerializer.DeserializeObjectFromFile(SaveFile);
-		Assert.Equal((50000, 100, 0, 2, "English", true, false, 0), (r.Money, r.Gold, r.ToolsLevel, r.ParkingSize, r.Language, r.Sfx, r.FasterTools, r.TutorialState));
+		Assert.Equal((777, 8, 2, 3, "German", false, true, 100, false), (r.Money, r.Gold, r.ToolsLevel, r.ParkingSize, r.Language, r.Sfx, r.FasterTools, r.TutorialState, r.VipBundle));
 	}
 }

@@ -29,10 +29,11 @@ public class TradeRuleTests : TradeTest
 	public void BarnsDrawThreeDistinctCarsOfTheirLevelWithWholePercentChances()
 	{
 		SkipTutorial();
+		HashSet<int> drawn = new HashSet<int>();
 		for (int level = -1; level <= 4; level++)
 		{
 			int clamped = Mathf.Clamp(level, 0, 3);
-			for (int n = 0; n < 10; n++)
+			for (int n = 0; n < 20; n++)
 			{
 				MapBarnLogic barn = new MapBarnLogic(level);
 				Assert.Equal(clamped, barn.BarnLevel);
@@ -44,13 +45,16 @@ public class TradeRuleTests : TradeTest
 				float sum = cars.Sum(c => c.chance);
 				Assert.Equal(cars.Select(c => (int)(c.chance / sum * 100f)), barn.BarnCarChance);
 				Assert.InRange(barn.BarnCarChance.Sum(), 97, 100);
-				Assert.Contains(barn.BarnPrice, cars.Select(c => c.carBodyPrice + (int)(c.carEnginePartsPrice * barn.PartsDamage)).Append(100000));
+				Assert.Equal(cars.Select(c => c.carBodyPrice + (int)(c.carEnginePartsPrice * barn.PartsDamage)).Append(100000).Min(), barn.BarnPrice);
+				drawn.UnionWith(cars.Select(c => c.carDataId));
 				Assert.InRange(barn.barnSpriteId, clamped * 2 + 1, clamped * 2 + 2);
 				Assert.InRange(barn.MapPositionId, 0, 15);
 				TimeSpan stay = TimeSpan.FromHours(GameLogic.GameLogicManager.BarnStayTime[clamped]);
 				Assert.InRange(barn.EndTime - DateTime.Now, stay - TimeSpan.FromMinutes(1), stay);
 			}
 		}
+		// Every car of every level, the last of its level too, turns up in some barn.
+		Assert.Equal(GameLogic.CarListManager.carList.Select(c => c.carDataId).OrderBy(id => id), drawn.OrderBy(id => id));
 		// A searched car comes first in a barn of its own level, with the special barn sprite.
 		MapBarnLogic special = new MapBarnLogic(3, 19);
 		Assert.Equal(19, special.GetBarnCar(0).carDataId);

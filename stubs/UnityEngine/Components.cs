@@ -39,7 +39,7 @@ namespace UnityEngine
             Vector3 local = localPos + localRot * Vector3.Scale(localScl, p);
             return parentT == null ? local : parentT.TransformPoint(local);
         }
-        internal Vector3 InverseTransformPoint(Vector3 p)
+        public Vector3 InverseTransformPoint(Vector3 p)
         {
             Vector3 inParent = parentT == null ? p : parentT.InverseTransformPoint(p);
             Vector3 v = Quaternion.Inverse(localRot) * (inParent - localPos);
