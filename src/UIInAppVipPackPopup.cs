@@ -24,9 +24,8 @@ public class UIInAppVipPackPopup : MonoBehaviour
 		purchaseType = newiapType;
 		UM_InAppProduct validProduct = ASingleton<IAPurchase>.Instance.GetValidProduct(purchaseType);
 		UM_InAppProduct bundleProduct = ASingleton<IAPurchase>.Instance.GetValidProduct(IAPurchase.IAP_TYPE.IAP_VIPBUNDLE);
-		// Ratio of the promo price to the regular bundle price; if both micros values are
-		// integers, the division truncates before conversion to float.
-		float priceRatio = validProduct.PriceAmountMicros / bundleProduct.PriceAmountMicros;
+		// Ratio of the promo price to the regular bundle price.
+		float priceRatio = (float)validProduct.PriceAmountMicros / bundleProduct.PriceAmountMicros;
 		// The sale labels show only for the first promo type when it is under 95% of the regular
 		// price.
 		if (purchaseType == IAPurchase.IAP_TYPE.IAP_VIPBUNDLE_PROMO_1 && priceRatio < 0.95f)
@@ -35,8 +34,8 @@ public class UIInAppVipPackPopup : MonoBehaviour
 			OldPriceValue.gameObject.SetActive(true);
 			OldPriceValue.text = bundleProduct.LocalizedPrice;
 			SalePercentValue.gameObject.SetActive(true);
-			// The ratio itself is printed, not the discount; 0.6 formats as "01%".
-			SalePercentValue.text = priceRatio.ToString("00") + "%";
+			// The discount is printed; a ratio of 0.6 formats as "40%".
+			SalePercentValue.text = ((1f - priceRatio) * 100f).ToString("00") + "%";
 		}
 		else
 		{

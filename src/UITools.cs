@@ -113,7 +113,7 @@ public class UITools : MonoBehaviour
 	            MonoBehaviourSingleton<PersistenceData>.Instance.SaveData.FasterTools = true;
                 MonoBehaviourSingleton<PersistenceData>.Instance.Save();
 	            fasterTools.SetToolsState(MonoBehaviourSingleton<PersistenceData>.Instance.SaveData.FasterTools ? ToolsEnum.ToolsDone : ToolsEnum.ToolsPrice);
-                fasterTools.SetToolsPrice(GameLogic.GameLogicManager.FasterToolsPrice);
+                fasterTools.SetToolsPrice(GameLogic.GameLogicManager.FasterToolsPrice, true);
 	        }
 	        else
 	        {

@@ -65,7 +65,7 @@ public class UITrophyElement : MonoBehaviour
 
         // Steps are checked from lowest to highest. For example, with step values 10/50/100 a
         // value of 30 lights one star and shows "30/50".
-        if (trophyTypeValue < trophyValues.step1Value || setStep == 0)
+        if ((setStep < 0 && trophyTypeValue < trophyValues.step1Value) || setStep == 0)
         {
             for (int i = 0; i < 3; i++)
             {
@@ -89,7 +89,7 @@ public class UITrophyElement : MonoBehaviour
             }
 
         }
-        else if (trophyTypeValue < trophyValues.step2Value || setStep == 1)
+        else if ((setStep < 0 && trophyTypeValue < trophyValues.step2Value) || setStep == 1)
         {
             for (int i = 0; i < 3; i++)
             {
@@ -117,7 +117,7 @@ public class UITrophyElement : MonoBehaviour
                 this.trophyPrize.text = trophyValues.step2Reward.ToString();
             }
         }
-        else if (trophyTypeValue < trophyValues.step3Value || setStep == 2)
+        else if ((setStep < 0 && trophyTypeValue < trophyValues.step3Value) || setStep == 2)
         {
             for (int i = 0; i < 3; i++)
             {
@@ -158,7 +158,7 @@ public class UITrophyElement : MonoBehaviour
 
             if (isTrophyPopup)
             {
-                this.trophyPrize.text = "--";
+                this.trophyPrize.text = trophyValues.step3Reward.ToString();
             }
             else
             {

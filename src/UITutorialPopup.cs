@@ -27,8 +27,8 @@ public class UITutorialPopup : MonoBehaviour {
 
 
 	/// <summary>
-	/// True while the intro tween is still running; OnClickAction returns early until
-	/// OnTweenActionEnd clears it.
+	/// True while the intro tween is still running, and again from the first tap on; OnClickAction
+	/// returns early while it is set.
 	/// </summary>
 	private bool lockButton;
 
@@ -170,6 +170,8 @@ public class UITutorialPopup : MonoBehaviour {
 		{
 			return;
 		}
+		// Taps during the exit fade are ignored, so the actions below run once.
+		lockButton = true;
 
 		if(actionButton!=null)
 		{

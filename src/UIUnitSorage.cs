@@ -169,10 +169,8 @@ public class UIUnitSorage : MonoBehaviour {
 				bool currentEngineCheck = true;
 				if(isCurrentCar)
 				{
-					// Find returns the enum default when there is no match, so if the engine type
-					// equals that default every part passes this check.
-					EngineTypeBrinenex type = tableChilds[i].unitDataBrinenex.unitDataPreset.engineType.Find(e => e == engineType);
-					currentEngineCheck = type == engineType;
+					// Only parts whose preset lists the current engine type pass.
+					currentEngineCheck = tableChilds[i].unitDataBrinenex.unitDataPreset.engineType.Contains(engineType);
 				}
 
 				tableChilds[i].gameObject.SetActive(  showCheck && currentEngineCheck );

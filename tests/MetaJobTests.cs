@@ -60,6 +60,7 @@ public class MetaJobTests : GameTest
 		Assert.Equal("2.99 USD", Text("UI/VipPackPopup/PriceValue"));
 		Assert.Equal("4.99 USD", Text("UI/VipPackPopup/OldPriceValue"));
 		Assert.True(Shown("UI/VipPackPopup/SalePercentValue"));
+		Assert.Equal("40%", Text("UI/VipPackPopup/SalePercentValue"));
 	}
 
 	[Fact]
@@ -119,6 +120,11 @@ public class MetaJobTests : GameTest
 		Assert.Equal(new[] { 2 }, cards.Where(c => c.checkOk.activeSelf).Select(c => c.carId));
 		Assert.Equal(GameLogic.CarListManager.GetCarDataPreset(2).carSprite, cards.First(c => c.carId == 2).carSprite.sprite2D);
 		Assert.Equal("mystery", cards.First(c => c.carId == 3).carSprite.sprite2D.name);
+		// The third step's popup shows the reward just earned.
+		Run("frames 300");
+		Save.trophyList[(int)TrophyType.BarnBuyCount] = 49;
+		Run("call GameLogic AddCarToParking 5 0 1000");
+		Assert.Equal("25", Text("UI/TrophyPopup/trophyPrize"));
 	}
 
 	[Fact]
@@ -129,6 +135,8 @@ public class MetaJobTests : GameTest
 		Assert.False(Get<UIButton>("UI/MainButtons/Map").isEnabled);
 		for (int step = 0; step < 3; step++)
 		{
+			// A second quick tap during the exit fade is ignored: step 2's explode stays out.
+			Run("call UI/Tutorial/Step" + step + "/OK OnClick");
 			Run("call UI/Tutorial/Step" + step + "/OK OnClick");
 			Run("frames 90");
 			SaveData saved = (SaveData)EasySerializer.DeserializeObjectFromFile(PersistenceData.GetPath() + PersistenceData.SaveName);
@@ -136,6 +144,7 @@ public class MetaJobTests : GameTest
 			Assert.True(Active("UI/Tutorial/Step" + (step + 1)));
 		}
 		Assert.True(Active("UI/Repair/EngineGroup"));
+		Assert.True(Game.carBrinenex.GetComponentInChildren<ExplodePartManager>().isShowPartsOn());
 
 		// From step 22 on a restart resumes there; the map gets the tutorial barn at step 25.
 		Save.TutorialState = 22;
