@@ -35,6 +35,8 @@ public class UITrophyElement : MonoBehaviour
         this.trophyType = newtrophyType;
         this.setStep = step;
         this.trophyValues = GameLogic.GameLogicManager.trophyValues.Find(p => p.trophyType == this.trophyType);
+        // Hidden first, so a popup still showing an earlier trophy is filled again by OnEnable.
+        gameObject.SetActive(false);
         gameObject.SetActive(true);
     }
 

@@ -132,7 +132,7 @@ using System;
         /// </summary>
         public void ChangeLanguage()
         {
-            LocalizedName = Localization.Get(unitDataPreset.unitName);
+            LocalizedName = unitDataPreset != null ? Localization.Get(unitDataPreset.unitName) : string.Empty;
         }
 
     public override string ToString()

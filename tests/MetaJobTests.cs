@@ -120,8 +120,7 @@ public class MetaJobTests : GameTest
 		Assert.Equal(new[] { 2 }, cards.Where(c => c.checkOk.activeSelf).Select(c => c.carId));
 		Assert.Equal(GameLogic.CarListManager.GetCarDataPreset(2).carSprite, cards.First(c => c.carId == 2).carSprite.sprite2D);
 		Assert.Equal("mystery", cards.First(c => c.carId == 3).carSprite.sprite2D.name);
-		// The third step's popup shows the reward just earned.
-		Run("frames 300");
+		// The third step's popup, over the second's, shows the reward just earned.
 		Save.trophyList[(int)TrophyType.BarnBuyCount] = 49;
 		Run("call GameLogic AddCarToParking 5 0 1000");
 		Assert.Equal("25", Text("UI/TrophyPopup/trophyPrize"));
