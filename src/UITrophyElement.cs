@@ -158,14 +158,8 @@ public class UITrophyElement : MonoBehaviour
                 this.trophyCounter.text = trophyTypeValue + "";
             }
 
-            if (isTrophyPopup)
-            {
-                this.trophyPrize.text = trophyValues.step3Reward.ToString();
-            }
-            else
-            {
-                this.trophyPrize.text = trophyValues.step3Reward.ToString();
-            }
+            // The popup, having just earned the last step, and the list both show its reward.
+            this.trophyPrize.text = trophyValues.step3Reward.ToString();
         }
     }
 

@@ -57,7 +57,7 @@ using System;
             }
             unitSubId = subId;
             // A missing preset, only logged above, leaves the name empty.
-            LocalizedName = unitDataPreset != null ? Localization.Get(unitDataPreset.unitName) : string.Empty;
+            ChangeLanguage();
             unitStatus = 100;
         }
 
@@ -98,7 +98,7 @@ using System;
             unitStatus = unitData_.unitStatus;
             unitSubId = unitData_.unitSubId;
             // The name stays empty when no preset can be found for the id.
-            LocalizedName = unitDataPreset != null ? Localization.Get(unitDataPreset.unitName) : string.Empty;
+            ChangeLanguage();
         }
 #endregion Constructors
 
