@@ -1049,7 +1049,6 @@ public class CarBrinenex : MonoBehaviour {
 
         if (WheelBoss != null)
         {
-            int childsToDelete = WheelBoss.transform.childCount;
             // Children are destroyed immediately from the last index backwards, so the indexes of
             // the remaining children stay valid.
             for (int i = WheelBoss.transform.childCount - 1; i >= 0; i--)

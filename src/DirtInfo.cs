@@ -172,7 +172,7 @@ public class DirtInfo : MonoBehaviour
         {
             if (GetStatus() != 1)
             {
-                MonoBehaviourSingleton<PersistenceData>.Instance.SaveData.trophyList[5]++;
+                MonoBehaviourSingleton<PersistenceData>.Instance.SaveData.trophyList[(int)TrophyType.DirtRemoveCount]++;
                 ASingleton<TrophyManager>.Instance.OnTrophy(TrophyType.DirtRemoveCount);
             }
             if (withEffect)

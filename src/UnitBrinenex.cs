@@ -1,8 +1,6 @@
 using UnityEngine;
 using System;
-using System;
 using System.Collections.Generic;
-using UnityEngine;
 using UnityEngine.UI;
 
 
@@ -282,7 +280,7 @@ public class UnitBrinenex : MonoBehaviour {
 	public void SetAttached()
 	{
 		// Only a selected part keeps Update running once in place.
-		enabled = isSelected ? true : false;
+		enabled = isSelected;
 		
 		SetVisibility (true);
 		SetCollider (true);
@@ -469,8 +467,7 @@ public class UnitBrinenex : MonoBehaviour {
 			foreach (UnitBrinenex c in childs) {
 				c.SetCanBeAttached ();
 			}
-			// trophyList index 0 counts fitted parts.
-			MonoBehaviourSingleton<PersistenceData>.Instance.SaveData.trophyList[0]++;
+			MonoBehaviourSingleton<PersistenceData>.Instance.SaveData.trophyList[(int)TrophyType.PartsReplaceCount]++;
 			ASingleton<TrophyManager>.Instance.OnTrophy(TrophyType.PartsReplaceCount);
 			return true;
 		} else {

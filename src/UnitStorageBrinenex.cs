@@ -160,7 +160,6 @@ public class UnitStorageBrinenex {
 	}
 	public int GetMissingUnitsCost(RepairOrderBrinenex ro)
 	{
-		UnitStorageBrinenex shop = this;
 		int cost = 0;
 
 		Dictionary<int, int> requiredUnits = GetMissingUnitsIds (ro);
@@ -168,7 +167,7 @@ public class UnitStorageBrinenex {
 		foreach (KeyValuePair<int, int> unitToCheck in requiredUnits)
 		{
 			// Only full-condition parts in this storage cover a need.
-			int unitsInStorage = shop.IsUnitInStorage(unitToCheck.Key, 100);
+			int unitsInStorage = IsUnitInStorage(unitToCheck.Key, 100);
 
 			if (unitToCheck.Value > unitsInStorage )
 			{
@@ -184,12 +183,11 @@ public class UnitStorageBrinenex {
 
 	public void BuyAllMissingUnits(RepairOrderBrinenex ro)
 	{
-		UnitStorageBrinenex shop = this;
 		Dictionary<int, int> requiredUnits = GetMissingUnitsIds (ro);
 
 		foreach (KeyValuePair<int, int> unitToCheck in requiredUnits)
 		{
-			int unitsInStorage = shop.IsUnitInStorage(unitToCheck.Key, 100);
+			int unitsInStorage = IsUnitInStorage(unitToCheck.Key, 100);
 			
 			// if unit quantity in order is greater - add the missing ones
 			if (unitToCheck.Value > unitsInStorage )
@@ -198,7 +196,7 @@ public class UnitStorageBrinenex {
 
 				for (int i=0; i<needs; ++i){
 					// Added parts come in at status 100, so a second call finds nothing missing.
-					shop.AddUnitToStorage (unitToCheck.Key, 100);				
+					AddUnitToStorage (unitToCheck.Key, 100);				
 				}
 			}
 		}
