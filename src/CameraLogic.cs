@@ -181,7 +181,7 @@ public class CameraLogic:MonoBehaviourSingleton<CameraLogic>
                 Touch touchOne = Input.GetTouch(1);
                 // Find the position in the previous frame of each touch.
                 Vector2 touchZeroPrevPos = touchZero.position - GameInput.FixedTouchDelta(touchZero);
-                Vector2 touchOnePrevPos = touchOne.position - GameInput.FixedTouchDelta(touchOne); ;
+                Vector2 touchOnePrevPos = touchOne.position - GameInput.FixedTouchDelta(touchOne);
                 // Find the magnitude of the vector (the distance) between the touches in each frame.
                 float prevTouchDeltaMag = (touchZeroPrevPos - touchOnePrevPos).magnitude;
                 float touchDeltaMag = (touchZero.position - touchOne.position).magnitude;
@@ -273,18 +273,18 @@ public class CameraLogic:MonoBehaviourSingleton<CameraLogic>
 
         if (isClampMove)
         {
-            var mpc = mainCamTransf.localEulerAngles.x;
-            if (mpc > maxAngleBody)
+            var cameraPitch = mainCamTransf.localEulerAngles.x;
+            if (cameraPitch > maxAngleBody)
             {
                 // Corrections are limited to 0.5 degrees per frame, so the return to range is
                 // gradual.
-                float delta = Mathf.Min(mpc - maxAngleBody,0.5f);
+                float delta = Mathf.Min(cameraPitch - maxAngleBody,0.5f);
                 mainCamTransf.RotateAround(pivot.position, pivot.right, delta);
                 cameraTargetPos = mainCamTransf.position;
             }
-            if (mpc < minAngleBody)
+            if (cameraPitch < minAngleBody)
             {
-                float delta = Mathf.Max(mpc - minAngleBody, -0.5f);
+                float delta = Mathf.Max(cameraPitch - minAngleBody, -0.5f);
                 mainCamTransf.RotateAround(pivot.position, pivot.right, delta);
                 cameraTargetPos = mainCamTransf.position;
             }

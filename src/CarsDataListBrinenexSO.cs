@@ -16,15 +16,13 @@ public class CarsDataListBrinenexSO : ScriptableObject {
     public List<CarDataPresetBrinenex> GetCarDataPresetsByLevel(int level)
     {
         // Returns a new list, empty when no preset has this level; never null.
-        List<CarDataPresetBrinenex> carDataPresetList = carList.FindAll(e=> e.carLevel == level);
-        return carDataPresetList;
+        return carList.FindAll(e=> e.carLevel == level);
     }
 
     public CarDataPresetBrinenex GetCarDataPreset(int id)
     {
         // Returns null when no preset carries this id; the first match wins if ids repeat.
-        CarDataPresetBrinenex carDataPreset = carList.Find(e => e.carDataId == id);
-        return carDataPreset;
+        return carList.Find(e => e.carDataId == id);
     }
 
     /// <summary>
@@ -41,23 +39,22 @@ public class CarsDataListBrinenexSO : ScriptableObject {
         SpriteManager spriteManager = Resources.Load<SpriteManager>("SpritesManager");
         // The row index of this grid matches the row of the file, so row 0 is the header and each
         // later row is one car.
-        string[,] grid = null; // outer index is COLUMN, inner index is ROW
-        grid = FileLoaderEditorHelper.loadCSV(fileCSV, ",");
+        string[,] grid = FileLoaderEditorHelper.loadCSV(fileCSV, ","); // outer index is COLUMN, inner index is ROW
         // Number of rows, header included; the loop starts at 1 to skip the header.
-        int cols = grid.GetUpperBound(1) + 1;
+        int rowCount = grid.GetUpperBound(1) + 1;
 
         // A copy of the old list is kept so sprites already assigned can survive when the sprite
         // manager can't find the named one.
-        List<CarDataPresetBrinenex> blankCarList = new List<CarDataPresetBrinenex>(carList);
+        List<CarDataPresetBrinenex> oldCarList = new List<CarDataPresetBrinenex>(carList);
         // Rows are read into a new list, so a row that fails to parse leaves carList as it was.
         List<CarDataPresetBrinenex> loadedCarList = new List<CarDataPresetBrinenex>();
 
-        for (int i = 1; i < cols; i++)
+        for (int i = 1; i < rowCount; i++)
         {
             CarDataPresetBrinenex car = new CarDataPresetBrinenex();
             car.carDataId = int.Parse(grid[0, i]);
-            CarDataPresetBrinenex currCar = blankCarList.Find(p=> p.carDataId == car.carDataId);
-            Sprite currCarSprite = currCar != null ? currCar.carSprite : null;
+            CarDataPresetBrinenex oldCar = oldCarList.Find(p=> p.carDataId == car.carDataId);
+            Sprite oldCarSprite = oldCar != null ? oldCar.carSprite : null;
             car.name = grid[1, i];
             car.carResourceName = grid[2, i];
             car.engineType = (EngineTypeBrinenex)System.Enum.Parse(typeof(EngineTypeBrinenex), grid[3, i]);
@@ -66,7 +63,7 @@ public class CarsDataListBrinenexSO : ScriptableObject {
             car.carSprite = spriteManager.GetSprite(grid[4,i]);
             if (car.carSprite == null)
             {
-                car.carSprite = currCarSprite;
+                car.carSprite = oldCarSprite;
             }
             if (grid[5, i].Length > 0)
             {

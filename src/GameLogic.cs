@@ -33,7 +33,7 @@ public class GameLogic : MonoBehaviourSingleton<GameLogic>
             {
                 // Lazy loads from Resources on first use; the setter lets a caller swap the
                 // instance.
-                _UnitDataManager = Resources.Load<UnitDataManagerBrinenex>("UnitDataManagerBrinenex") as UnitDataManagerBrinenex;
+                _UnitDataManager = Resources.Load<UnitDataManagerBrinenex>("UnitDataManagerBrinenex");
             }
             return _UnitDataManager;
         }
@@ -45,7 +45,7 @@ public class GameLogic : MonoBehaviourSingleton<GameLogic>
         {
             if (_CarListManager == null)
             {
-                _CarListManager = Resources.Load<CarsDataListBrinenexSO>("CarsDataListBrinenexSO") as CarsDataListBrinenexSO;
+                _CarListManager = Resources.Load<CarsDataListBrinenexSO>("CarsDataListBrinenexSO");
             }
             return _CarListManager;
         }
@@ -58,7 +58,7 @@ public class GameLogic : MonoBehaviourSingleton<GameLogic>
         {
             if (_GameLogicManager == null)
             {
-                _GameLogicManager = Resources.Load<GameLogicManager>("GameLogicManager") as GameLogicManager;
+                _GameLogicManager = Resources.Load<GameLogicManager>("GameLogicManager");
             }
             return _GameLogicManager;
         }
@@ -71,7 +71,7 @@ public class GameLogic : MonoBehaviourSingleton<GameLogic>
         {
             if (_SpriteManager == null)
             {
-                _SpriteManager = Resources.Load<SpriteManager>("SpritesManager") as SpriteManager;
+                _SpriteManager = Resources.Load<SpriteManager>("SpritesManager");
             }
             return _SpriteManager;
         }
@@ -256,11 +256,11 @@ public class GameLogic : MonoBehaviourSingleton<GameLogic>
         // Runs backwards because Destroy can change the children while walking them.
         for (int i = count - 1; i >= 0; i--)
         {
-            Transform go = carContainer.GetChild(i);
-            if (go)
+            Transform child = carContainer.GetChild(i);
+            if (child)
             {
                 wasRemove = true;
-                Destroy(go.gameObject);
+                Destroy(child.gameObject);
             }
         }
         if(wasRemove)
@@ -280,10 +280,10 @@ public class GameLogic : MonoBehaviourSingleton<GameLogic>
         if (!string.IsNullOrEmpty(prefabName))
         {
             string carResourcePath = Declarations.PATH_CARS + prefabName;
-            GameObject carUnload = Resources.Load<GameObject>(carResourcePath) as GameObject;
-            if (carUnload)
+            GameObject carPrefab = Resources.Load<GameObject>(carResourcePath);
+            if (carPrefab)
             {
-                GameObject carGo = Instantiate(carUnload, carContainer) as GameObject;
+                GameObject carGo = Instantiate(carPrefab, carContainer);
                 carGo.transform.localPosition = Vector3.zero;
                 currentCar = carGo;
                 currentCar.SetActive(true);
@@ -409,8 +409,7 @@ public class GameLogic : MonoBehaviourSingleton<GameLogic>
         RepairOrderBrinenex order = new RepairOrderBrinenex();
         order.Generate(carId, carColorId, price, carDamage);
         parkingRepairOrderList.Add(order);
-        // trophyList[3] counts cars bought.
-        int cars = (int)++MonoBehaviourSingleton<PersistenceData>.Instance.SaveData.trophyList[3];
+        int cars = (int)++MonoBehaviourSingleton<PersistenceData>.Instance.SaveData.trophyList[(int)TrophyType.BarnBuyCount];
         int inapCount = MonoBehaviourSingleton<PersistenceData>.Instance.SaveData.InappsCount;
         MonoBehaviourSingleton<FlurryLogic>.Instance.LogCarBuy(cars, ParkingSize, Money, Gold, ToolsLevel, inapCount, MonoBehaviourSingleton<PersistenceData>.Instance.SaveData.VipBundle);
         ASingleton<TrophyManager>.Instance.OnTrophy(TrophyType.BarnBuyCount);
@@ -435,7 +434,7 @@ public class GameLogic : MonoBehaviourSingleton<GameLogic>
             // The order is removed from both the runtime list and the saved list, since they are
             // separate lists.
             MonoBehaviourSingleton<PersistenceData>.Instance.SaveData.repairOrders.Remove(carRepair);
-            MonoBehaviourSingleton<PersistenceData>.Instance.SaveData.trophyList[2] += carRepair.SellPrice;
+            MonoBehaviourSingleton<PersistenceData>.Instance.SaveData.trophyList[(int)TrophyType.CarSellIncome] += carRepair.SellPrice;
             ASingleton<TrophyManager>.Instance.OnTrophy(TrophyType.CarSellIncome);
         }
         else
@@ -452,14 +451,14 @@ public class GameLogic : MonoBehaviourSingleton<GameLogic>
         MonoBehaviourSingleton<PersistenceData>.Instance.Save();
     }
 
-    float dt;
+    float auctionCheckTimer;
     void Update()
     {
-        dt += Time.deltaTime;
+        auctionCheckTimer += Time.deltaTime;
         // The auction check runs about once per second, not every frame.
-        if (dt > 1.0f)
+        if (auctionCheckTimer > 1.0f)
         {
-            dt = 0;
+            auctionCheckTimer = 0;
             // Iterates backwards because selling removes the entry from this list.
             for (int i = parkingRepairOrderList.Count - 1; i >= 0; i--)
             {

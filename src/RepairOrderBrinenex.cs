@@ -79,49 +79,48 @@ public class RepairOrderBrinenex
 
     public int GetUnitsValue()
     {
-        int tmp = 0;
+        int unitsValue = 0;
         for (int i = 0; i < allOrderUnitBrinenex.Count; i++)
         {
             UnitDataBrinenex unit = allOrderUnitBrinenex[i];
-            UnitDataBrinenex tmpDataElement = null;
-            tmpDataElement = repairOrderUnitBrinenex.Find(delegate (UnitDataBrinenex d)
+            UnitDataBrinenex repairOrderUnit = repairOrderUnitBrinenex.Find(delegate (UnitDataBrinenex d)
             {
                 return d.unitDataId == unit.unitDataId && d.unitSubId == unit.unitSubId;
             });
-            if (tmpDataElement != null)
-                tmp += (int)((unit.unitDataPreset.price) * (unit.unitStatus - tmpDataElement.unitStatus) / 100f);
+            if (repairOrderUnit != null)
+                unitsValue += (int)((unit.unitDataPreset.price) * (unit.unitStatus - repairOrderUnit.unitStatus) / 100f);
             else
-                tmp += (int)((unit.unitDataPreset.price) * (unit.unitStatus - 100) / 100f);
+                unitsValue += (int)((unit.unitDataPreset.price) * (unit.unitStatus - 100) / 100f);
         }
-        return tmp;
+        return unitsValue;
     }
     public int GetUnitsCost()
     {
-        int tmp = 0;
+        int unitsCost = 0;
         for (int i = 0; i < repairOrderUnitBrinenex.Count; i++)
         {
             UnitDataBrinenex unit = GetAllUnitDataElementForRepairOrderData(repairOrderUnitBrinenex[i]);
             // Only parts fully repaired (status 100 or more) add their price.
             if (unit != null && unit.unitStatus > 99)
             {
-                tmp += unit.unitDataPreset.price;
+                unitsCost += unit.unitDataPreset.price;
             }
         }
-        return tmp;
+        return unitsCost;
     }
     public int GetAllPartsValue()
     {
-        int tmp = 0;
+        int partsValue = 0;
         for (int i = 0; i < allOrderUnitBrinenex.Count; i++)
         {
             UnitDataBrinenex unit = allOrderUnitBrinenex[i];
             if (unit != null)
             {
                 // Price times status is not divided by 100 here, unlike GetUnitsValue.
-                tmp += (unit.unitDataPreset.price * unit.unitStatus);
+                partsValue += (unit.unitDataPreset.price * unit.unitStatus);
             }
         }
-        return tmp;
+        return partsValue;
     }
     public int GetRepairBonusValue()
     {
@@ -142,7 +141,7 @@ public class RepairOrderBrinenex
     }
     public int GetPartsBonusValue()
     {
-        int tmp = 0;
+        int partsBonus = 0;
         for (int i = 0; i < repairOrderUnitBrinenex.Count; i++)
         {
             UnitDataBrinenex unit = GetAllUnitDataElementForRepairOrderData(repairOrderUnitBrinenex[i]);
@@ -150,7 +149,7 @@ public class RepairOrderBrinenex
             {
                 if (unit.unitStatus > 99)
                 {
-                    tmp += GameLogic.GameLogicManager.RepairBonusPerPartBase * (unit.unitDataPreset.toolsRequired + 1);
+                    partsBonus += GameLogic.GameLogicManager.RepairBonusPerPartBase * (unit.unitDataPreset.toolsRequired + 1);
                 }
                 else
                 {
@@ -159,7 +158,7 @@ public class RepairOrderBrinenex
                 }
             }
         }
-        return tmp;
+        return partsBonus;
     }
     public int GetSellPrice()
     {
@@ -215,7 +214,7 @@ public class RepairOrderBrinenex
         {
             FileLoaderEditorHelper.CopyFiles(carSpriteFileName, "trophy_car" + carId + ".png", true);
             MonoBehaviourSingleton<PersistenceData>.Instance.SaveData.cardsList[carId] = true;
-            MonoBehaviourSingleton<PersistenceData>.Instance.SaveData.trophyList[4]++;
+            MonoBehaviourSingleton<PersistenceData>.Instance.SaveData.trophyList[(int)TrophyType.CarCardsCollected]++;
             MonoBehaviourSingleton<PersistenceData>.Instance.Save();
             TrophyManager.Instance.OnTrophy(TrophyType.CarCardsCollected);
         }
@@ -231,12 +230,10 @@ public class RepairOrderBrinenex
 
     public UnitDataBrinenex GetAllUnitDataElementForRepairOrderData(UnitDataBrinenex unit)
     {
-        UnitDataBrinenex tmp = null;
-        tmp = allOrderUnitBrinenex.Find(delegate (UnitDataBrinenex d)
+        return allOrderUnitBrinenex.Find(delegate (UnitDataBrinenex d)
         {
             return d.unitDataId == unit.unitDataId && d.unitSubId == unit.unitSubId;
         });
-        return tmp;
     }
 
     public void Generate(int carId, int carNewColorId, int price, float carDamage)
@@ -246,19 +243,14 @@ public class RepairOrderBrinenex
         this.colorId = carNewColorId;
         EngineTypeBrinenex EngineType = carDataPreset.engineType;
 
-        int MinTool = 0;
+        int maxTools = MonoBehaviourSingleton<PersistenceData>.Instance.SaveData.RepairedCars / 10;
 
-        MinTool = MonoBehaviourSingleton<PersistenceData>.Instance.SaveData.RepairedCars / 10;
-
-        MinTool = Mathf.FloorToInt(MinTool);
-
-
-        List<UnitDataPresetBrinenex> unitsPresetList = GameLogic.UnitDataManager.AllUnitDataPresetsForRepairList(EngineType, MinTool);
+        List<UnitDataPresetBrinenex> unitsPresetList = GameLogic.UnitDataManager.AllUnitDataPresetsForRepairList(EngineType, maxTools);
         // dmg is capped at 70; a carDamage of 0.4 gives 60, and unit status then falls between 30
         // and 79.
         int dmg = (int)Mathf.Min((1 - carDamage) * 100, 70);
-        float variable = UnityEngine.Random.Range(Mathf.Max(dmg - 10, 1), Mathf.Min(dmg + 10, 90)) / 100f;
-        int count = (int)Mathf.Max(unitsPresetList.Count * variable, 1);
+        float damageFactor = UnityEngine.Random.Range(Mathf.Max(dmg - 10, 1), Mathf.Min(dmg + 10, 90)) / 100f;
+        int count = (int)Mathf.Max(unitsPresetList.Count * damageFactor, 1);
 
 		float goodUnitCost = 0;
 		// carDamage -2 (wreck) and -1 (theft) are special values; -2 adds unit preset 1 and then
@@ -287,15 +279,15 @@ public class RepairOrderBrinenex
 			
             for (int i = 0; i < count; i++)
             {
-                int id = UnityEngine.Random.Range(0, unitsPresetList.Count);
-                UnitDataPresetBrinenex p = unitsPresetList[id];
-                int engineId = p.engineType.FindIndex(delegate (EngineTypeBrinenex eType)
+                int presetIndex = UnityEngine.Random.Range(0, unitsPresetList.Count);
+                UnitDataPresetBrinenex p = unitsPresetList[presetIndex];
+                int engineIndex = p.engineType.FindIndex(delegate (EngineTypeBrinenex eType)
                 {
                     return eType == EngineType;
                 });
                 // This assumes the preset lists EngineType; if it does not, FindIndex returns -1
                 // and the indexing throws.
-                int subCount = p.subIdCount[engineId];
+                int subCount = p.subIdCount[engineIndex];
 
                 for (int j = 0; j < subCount; j++)
                 {
@@ -315,7 +307,7 @@ public class RepairOrderBrinenex
             }
         }
         goodUnitCost /= 100;
-		Debug.Log("Repair Cost Value=" + goodUnitCost.ToString() + "  Tools Level:" + MinTool.ToString());
+		Debug.Log("Repair Cost Value=" + goodUnitCost.ToString() + "  Tools Level:" + maxTools.ToString());
         this.carCost = price;
 		isRusted = false;
 		if (carDamage == -1)
@@ -334,9 +326,9 @@ public class RepairOrderBrinenex
 		}
 		else
 		{
-			// There are at most about 12 dirt spots, scaled by variable; for variable 0.5 it gives
+			// There are at most about 12 dirt spots, scaled by damageFactor; for damageFactor 0.5 it gives
 			// 6.
-			for (int i = 0; i < (12f * variable); i++)
+			for (int i = 0; i < (12f * damageFactor); i++)
 			{
 				isRusted = true;
 				DirtData data = new DirtData(i);

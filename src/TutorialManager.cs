@@ -259,8 +259,7 @@ public class TutorialManager : MonoBehaviourSingleton<TutorialManager>
                     // loop cannot hang.
                     yield return new WaitWhile(() =>
                     {
-                        bool unitState = true;
-                        return brokenPart != null && (brokenPart.isAttached == unitState);
+                        return brokenPart != null && brokenPart.isAttached;
                     });
                     yield return new WaitForSeconds(1f);
                 }
@@ -469,8 +468,7 @@ public class TutorialManager : MonoBehaviourSingleton<TutorialManager>
                     // popup's action had been clicked.
                     yield return new WaitWhile(() =>
                     {
-                        bool state = true;
-                        return brokenPart != null && brokenPart.isAttached == state;
+                        return brokenPart != null && brokenPart.isAttached;
                     });
                     Tutorials[i].OnClickAction();
                 }
@@ -543,14 +541,12 @@ public class TutorialManager : MonoBehaviourSingleton<TutorialManager>
                 // the explode animation is over.
                 if (i == 3) //check for exploding animation and position when click a "deselect parts"
                 {
-                    var pivotCustom = new Vector3(-2.2f, 0.8f, -0.7f);
-                    MonoBehaviourSingleton<CameraLogic>.Instance.SetPivotPos(pivotCustom);
+                    MonoBehaviourSingleton<CameraLogic>.Instance.SetPivotPos(new Vector3(-2.2f, 0.8f, -0.7f));
                     MonoBehaviourSingleton<CameraLogic>.Instance.SetTargetCameraPos(new Vector3(1.3f, 1.9f, -2.57f));
                     var explodePartManager = MonoBehaviourSingleton<GameLogic>.Instance.carBrinenex.gameObject.GetComponentInChildren<ExplodePartManager>();
                     yield return new WaitWhile(() =>
                     {
-                        bool state = true;
-                        return explodePartManager.isExplodingOn == state;
+                        return explodePartManager.isExplodingOn;
                     });
                 }
                 else if(i == 4) //set to normal state
@@ -560,8 +556,7 @@ public class TutorialManager : MonoBehaviourSingleton<TutorialManager>
                     MonoBehaviourSingleton<GameLogic>.Instance.OnClickEngineExplode();
                     yield return new WaitWhile(() =>
                     {
-                        bool state = true;
-                        return explodePartManager.isExplodingOn == state;
+                        return explodePartManager.isExplodingOn;
                     });
                 }
                 else
@@ -620,7 +615,7 @@ public class TutorialManager : MonoBehaviourSingleton<TutorialManager>
 
                 for (int j = 0; j < btns.Count; j++)
                 {
-                    bool state = btns[j].gameObject.activeSelf;
+                    bool wasActive = btns[j].gameObject.activeSelf;
                     btns[j].gameObject.SetActive(false);
                     BoxCollider2D c = btns[j].GetComponent<BoxCollider2D>();
                     if (c != null)
@@ -628,7 +623,7 @@ public class TutorialManager : MonoBehaviourSingleton<TutorialManager>
                     btns[j].SetState(enable ? UIButtonColor.State.Normal : UIButtonColor.State.Disabled, true);
                     btns[j].enabled = enable;
                     btns[j].GetComponent<UIButton>().enabled = enable;
-                    btns[j].gameObject.SetActive(state);
+                    btns[j].gameObject.SetActive(wasActive);
                 }
             }
         }
@@ -642,7 +637,7 @@ public class TutorialManager : MonoBehaviourSingleton<TutorialManager>
 
             for (int j = 0; j < btns.Count; j++)
             {
-                bool state = btns[j].gameObject.activeSelf;
+                bool wasActive = btns[j].gameObject.activeSelf;
                 btns[j].gameObject.SetActive(false);
                 BoxCollider2D c = btns[j].GetComponent<BoxCollider2D>();
                 if (c != null)
@@ -650,7 +645,7 @@ public class TutorialManager : MonoBehaviourSingleton<TutorialManager>
                 btns[j].SetState(enable ? UIButtonColor.State.Normal : UIButtonColor.State.Disabled, true);
                 btns[j].enabled = enable;
                 btns[j].GetComponent<UIButton>().enabled = enable;
-                btns[j].gameObject.SetActive(state);
+                btns[j].gameObject.SetActive(wasActive);
             }
         }
     }

@@ -36,16 +36,14 @@ public class UnitDataManagerBrinenex : ScriptableObject
     /// </summary>
     public UnitDataPresetBrinenex GetUnitDataPreset(int id)
     {
-        var unitData = unitDataPresetList.Find((e) => e.unitDataPresetId == id);
-        return unitData;
+        return unitDataPresetList.Find((e) => e.unitDataPresetId == id);
     }
 
     public List<UnitDataPresetBrinenex> AllUnitDataPresetsForRepairList(EngineTypeBrinenex engType, int maxTools)
     {
         // A part qualifies only if it lists this engine type and needs no more than maxTools
         // tools.
-        var list = unitDataPresetList.FindAll((e) => e.engineType.Contains(engType) && e.toolsRequired <= maxTools);
-        return list;
+        return unitDataPresetList.FindAll((e) => e.engineType.Contains(engType) && e.toolsRequired <= maxTools);
     }
 
     public void LoadFromCSV(bool fromWWW)
@@ -53,13 +51,12 @@ public class UnitDataManagerBrinenex : ScriptableObject
         if (fileCSV == null)
             return;
         var spriteManager = Resources.Load<SpriteManager>("SpritesManager");
-        string[,] grid = null;
-        grid = FileLoaderEditorHelper.loadCSV(fileCSV, ",");
+        string[,] grid = FileLoaderEditorHelper.loadCSV(fileCSV, ",");
         // The grid is indexed [column, row], so dimension 1 counts rows including the header row.
-        int countX = grid.GetUpperBound(1) + 1;
+        int rowCount = grid.GetUpperBound(1) + 1;
         // A file with only a header and one data row, or fewer, is rejected and the list is kept
         // as it was.
-        if (countX <= 2)
+        if (rowCount <= 2)
         {
             Debug.LogError("Fail load from csv");
             return;
@@ -69,14 +66,14 @@ public class UnitDataManagerBrinenex : ScriptableObject
         var oldList = new List<UnitDataPresetBrinenex>(unitDataPresetList);
         var loadedList = new List<UnitDataPresetBrinenex>();
         // Row 0 holds the headers written by SaveToCSV, so data starts at row 1.
-        for (int i = 1; i < countX; i++)
+        for (int i = 1; i < rowCount; i++)
         {
             UnitDataPresetBrinenex data = new UnitDataPresetBrinenex();
             // int.Parse and Enum.Parse throw on a malformed cell, which aborts the load before the
             // list is replaced, so it keeps every preset it had.
             data.unitDataPresetId = int.Parse(grid[0, i]);
-            var unitDataPreset = oldList.Find((UnitDataPresetBrinenex p) => p.unitDataPresetId == data.unitDataPresetId);
-            Sprite defaultSprite = unitDataPreset != null ? unitDataPreset.sprite : null;
+            var oldPreset = oldList.Find((UnitDataPresetBrinenex p) => p.unitDataPresetId == data.unitDataPresetId);
+            Sprite defaultSprite = oldPreset != null ? oldPreset.sprite : null;
             data.unitName = grid[1, i];
             data.spriteName = grid[2, i];
             data.sprite = spriteManager.GetSprite(grid[2, i]);
@@ -171,16 +168,16 @@ public class UnitDataManagerBrinenex : ScriptableObject
             }
             grid[5, i + 1] = engTypeStr;
             grid[6, i + 1] = unitDataPresetList[i].toolsRequired.ToString();
-            var toolsStr = string.Empty;
+            var subIdsStr = string.Empty;
             for(int j = 0; j < unitDataPresetList[i].subIdCount.Count; j++)
             {
-                toolsStr += unitDataPresetList[i].subIdCount[j].ToString();
+                subIdsStr += unitDataPresetList[i].subIdCount[j].ToString();
                 if (j < unitDataPresetList[i].subIdCount.Count - 1)
                 {
-                    toolsStr += ":";
+                    subIdsStr += ":";
                 }
             }
-            grid[7, i + 1] = toolsStr;
+            grid[7, i + 1] = subIdsStr;
         }
         FileLoaderEditorHelper.saveCSV(grid, fileCSV, ",");
         Debug.Log("Save to csv Success");
