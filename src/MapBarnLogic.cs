@@ -143,18 +143,18 @@ public class MapBarnLogic
 				}
 			}
 		}
-		DateTime tmp = MonoBehaviourSingleton<PersistenceData>.Instance.SaveData.LastBarnBuy.AddHours(GameLogic.GameLogicManager.NewBarnTime);
+		DateTime nextBarnTime = MonoBehaviourSingleton<PersistenceData>.Instance.SaveData.LastBarnBuy.AddHours(GameLogic.GameLogicManager.NewBarnTime);
 		int newBarns = 0;
 		// While the VIP bundle is owned the time check is skipped, so the list is filled right up
 		// to MaxBarns.
-		while (tmpBarnsList.Count < GameLogic.GameLogicManager.MaxBarns && (tmp < DateTime.Now || MonoBehaviourSingleton<PersistenceData>.Instance.SaveData.VipBundle))
+		while (tmpBarnsList.Count < GameLogic.GameLogicManager.MaxBarns && (nextBarnTime < DateTime.Now || MonoBehaviourSingleton<PersistenceData>.Instance.SaveData.VipBundle))
 		{
 			newBarns++;
 			int tmpLevel = UnityEngine.Random.Range(0, Mathf.Max(MonoBehaviourSingleton<PersistenceData>.Instance.SaveData.ToolsLevel - 1, 0));
 			MapBarnLogic b = new MapBarnLogic(tmpLevel);
 			tmpBarnsList.Add(b);
 			FixBarnsIs(b);
-			tmp = tmp.AddHours(GameLogic.GameLogicManager.NewBarnTime);
+			nextBarnTime = nextBarnTime.AddHours(GameLogic.GameLogicManager.NewBarnTime);
 		}
 		// LastBarnBuy moves forward one NewBarnTime step for each barn added, so unused time keeps
 		// counting toward the next barn.
@@ -220,11 +220,11 @@ public class MapBarnLogic
 		if (tmpBarnsList.Count < 10)
 		{
 			MapBarnLogic b;
-			int tmpLevel = Math.Max(MonoBehaviourSingleton<PersistenceData>.Instance.SaveData.ToolsLevel - 1, 0);
-			// The exclusive upper bound means the top level tmpLevel itself is never chosen.
-			int rNumber = UnityEngine.Random.Range(0, tmpLevel);
-			Debug.Log("FindNewBarn: " + tmpLevel + " N: " + rNumber);
-			b = new MapBarnLogic(rNumber);
+			int maxLevel = Math.Max(MonoBehaviourSingleton<PersistenceData>.Instance.SaveData.ToolsLevel - 1, 0);
+			// The exclusive upper bound means the top level maxLevel itself is never chosen.
+			int level = UnityEngine.Random.Range(0, maxLevel);
+			Debug.Log("FindNewBarn: " + maxLevel + " N: " + level);
+			b = new MapBarnLogic(level);
 			tmpBarnsList.Add(b);
 			FixBarnsIs(b);
 			MonoBehaviourSingleton<PersistenceData>.Instance.Save();

@@ -31,7 +31,7 @@ public class UIMapBuyPopup : MonoBehaviour {
     }
 
     bool spinCar = false;
-    float dt = 0, dt2 = 0;
+    float dt = 0, stepTimer = 0;
     float dtTime = 0;
     int steps = 0;
     
@@ -39,15 +39,15 @@ public class UIMapBuyPopup : MonoBehaviour {
     void Update() {
         if (spinCar) {
             dt += Time.deltaTime;
-            dt2 += Time.deltaTime;
+            stepTimer += Time.deltaTime;
             if (steps < 15) {
                 // Each step a little slower than the one before: step 0 plays at 0.5 and step 14
                 // at 0.675.
                 float speed = (0.2f + (0.005f * steps)) * 2.5f;
                 // The delay grows slowly with each step, from 0.2 s at step 0 to 0.214 s at step
                 // 14.
-                if (dt2 >= (0.2f + (0.001 * steps))) {
-                    dt2 = 0;
+                if (stepTimer >= (0.2f + (0.001 * steps))) {
+                    stepTimer = 0;
                     
                     steps++;                    
                     // carId starts at the winner and moves forward 15 times, so it stops at winner
@@ -204,7 +204,7 @@ public class UIMapBuyPopup : MonoBehaviour {
         }             
 
         mapBarnLogic.bidCount++;
-        int num = 0;
+        int donorCount = 0;
         // Counts the other cars still above the 5% floor; the 4 points taken from them are split
         // between these.
         for (int i = 0; i < 3; i++) {
@@ -214,7 +214,7 @@ public class UIMapBuyPopup : MonoBehaviour {
             }
             if (mapBarnLogic.BarnCarChance[i] > 5)
             {
-                num++;
+                donorCount++;
             }
         }
         for (int i = 0; i < 3; i++) {
@@ -226,10 +226,10 @@ public class UIMapBuyPopup : MonoBehaviour {
                     mapBarnLogic.BarnCarChance[i] = 90;
                 }                
             } else {
-                // Integer split: with two donors each loses 2, with one donor it loses 4; num is 0
-                // when both others are at the floor.
-                if (mapBarnLogic.BarnCarChance[i] > (5 + (4/num))) {
-                    mapBarnLogic.BarnCarChance[i] -= 4/num;
+                // Integer split: with two donors each loses 2, with one donor it loses 4;
+                // donorCount is 0 when both others are at the floor.
+                if (mapBarnLogic.BarnCarChance[i] > (5 + (4/donorCount))) {
+                    mapBarnLogic.BarnCarChance[i] -= 4/donorCount;
                 } else {
                     mapBarnLogic.BarnCarChance[i] = 5;
                 }   
@@ -297,18 +297,18 @@ public class UIMapBuyPopup : MonoBehaviour {
         {
             // Weighted roll: with chances 50, 30 and 20 a value of 65 skips car 0 (65 - 50 = 15)
             // and lands on car 1 because 15 < 30.
-            int Value = UnityEngine.Random.Range(0, 100);
-            Debug.Log("SpinCar Value : " + Value);
+            int roll = UnityEngine.Random.Range(0, 100);
+            Debug.Log("SpinCar Value : " + roll);
             for (int i = 0; i < 3; i++)
             {
-                if (Value < mapBarnLogic.BarnCarChance[i])
+                if (roll < mapBarnLogic.BarnCarChance[i])
                 {
                     WinCar = carId = i;
                     break;
                 }
-                Value -= mapBarnLogic.BarnCarChance[i];
+                roll -= mapBarnLogic.BarnCarChance[i];
             }
-            Debug.Log("SpinCar Value : " + Value);
+            Debug.Log("SpinCar Value : " + roll);
         }
         else
         {

@@ -185,14 +185,14 @@ public class UIOptions : MonoBehaviour {
 			{
 				Flags[i].SetActive(false);
 
-				int last = i-1;
-				if(last<0)
+				int previous = i-1;
+				if(previous<0)
 				{
-					last = Flags.Length-1;
+					previous = Flags.Length-1;
 				}
 
-				Flags[last].SetActive(true);
-				Localization.language = Flags[last].name;
+				Flags[previous].SetActive(true);
+				Localization.language = Flags[previous].name;
 				break;
 			}	
 		}	
@@ -209,9 +209,9 @@ public class UIOptions : MonoBehaviour {
 			{
 				Flags[i].SetActive(false);
 
-				int last = (i+1)%Flags.Length;
-				Flags[last].SetActive(true);
-				Localization.language = Flags[last].name;
+				int next = (i+1)%Flags.Length;
+				Flags[next].SetActive(true);
+				Localization.language = Flags[next].name;
 				break;
 			}	
 		}	

@@ -51,7 +51,7 @@ public class UIRepair : MonoBehaviour {
 
 	private List<UIColorPaintButtonPrefab> colorsList = new List<UIColorPaintButtonPrefab>();
 	
-	private bool isDirty=true;
+	private bool hasCar=true;
 
 	bool refreshColors=false;
 
@@ -100,7 +100,7 @@ public class UIRepair : MonoBehaviour {
 
 	void Start()
 	{
-		isDirty = true;
+		hasCar = true;
 	}
 
 	public void SetButtons(bool visible = true)
@@ -325,11 +325,10 @@ public class UIRepair : MonoBehaviour {
 			CollorScrollView.horizontalScrollBar.value = 0.01f;
 		}
 
-		// Despite the name, isDirty here only means a car is present. Buttons are rebuilt every
-		// frame.
-		isDirty = MonoBehaviourSingleton<GameLogic>.Instance.currentCar != null;
+		// hasCar is true while a car is present. Buttons are rebuilt every frame.
+		hasCar = MonoBehaviourSingleton<GameLogic>.Instance.currentCar != null;
 
-		if (isDirty) 
+		if (hasCar) 
 		{
 			//Set current unit element
 			if(MonoBehaviourSingleton<GameLogic>.Instance.carBrinenex.selectedUnit)

@@ -94,10 +94,10 @@ public class UIRepairOrder : MonoBehaviour {
 		
 
 		// Only the garage's own order offers the park button; any other order offers repair.
-		bool isParked = MonoBehaviourSingleton<GameLogic>.Instance.currentRepairOrder != null && MonoBehaviourSingleton<GameLogic>.Instance.currentRepairOrder == currentRepairOrder;
+		bool isGarageOrder = MonoBehaviourSingleton<GameLogic>.Instance.currentRepairOrder != null && MonoBehaviourSingleton<GameLogic>.Instance.currentRepairOrder == currentRepairOrder;
 		
-		buttonRepairCar.gameObject.SetActive (!isParked);
-		buttonParkCar.gameObject.SetActive (isParked);
+		buttonRepairCar.gameObject.SetActive (!isGarageOrder);
+		buttonParkCar.gameObject.SetActive (isGarageOrder);
 
 		SetRepairOrderUI ();
 		actionButtonsGrid.repositionNow = true;

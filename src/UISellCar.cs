@@ -131,7 +131,7 @@ public class UISellCar : MonoBehaviour
         this.sellPriceLabel.text = this.currentRepairOrder.GetSellPrice() + " $";
         this.totalCostLabel.text = this.currentRepairOrder.GetTotalCost() + " $";
         this.repairStatusLabel.text = this.currentRepairOrder.GetReparirStatus() + "%";
-        this.repairStatusProgres.value = (float)this.currentRepairOrder.GetReparirStatus() / 100f;
+        this.repairStatusProgres.value = this.currentRepairOrder.GetReparirStatus() / 100f;
 
         if (MonoBehaviourSingleton<PersistenceData>.Instance.SaveData.VipBundle)
         {
@@ -160,8 +160,8 @@ public class UISellCar : MonoBehaviour
         freeSellPriceLabel.text = this.currentRepairOrder.GetSellPrice() + " $";
         // The ad bonus truncates toward zero. For example, 1000 becomes 1100 and 999 becomes 1098
         // after 1098.9 is cut.
-        adsSellPriceLabel.text = ((int)((float)this.currentRepairOrder.GetSellPrice() * 1.1f)).ToString() + " $";
-        premiumSellPriceLabel.text = ((int)((float)this.currentRepairOrder.GetSellPrice() * 1.25f)).ToString() + " $";
+        adsSellPriceLabel.text = ((int)(this.currentRepairOrder.GetSellPrice() * 1.1f)).ToString() + " $";
+        premiumSellPriceLabel.text = ((int)(this.currentRepairOrder.GetSellPrice() * 1.25f)).ToString() + " $";
 	}
     public void OnSellCar()
     {
@@ -192,7 +192,7 @@ public class UISellCar : MonoBehaviour
         MonoBehaviourSingleton<FlurryLogic>.Instance.LogWatchAds(AdsManager.ADS_TYPE.REWARDED, "UNITY_SELL_CAR", ++ASingleton<AdsManager>.Instance.rewardCount);
         // Must match the 1.1 factor shown on the label in SetSellCar, or the paid price will
         // differ from the displayed one.
-        this.currentRepairOrder.SellPrice = (int)((float)this.currentRepairOrder.GetSellPrice() * 1.1f);
+        this.currentRepairOrder.SellPrice = (int)(this.currentRepairOrder.GetSellPrice() * 1.1f);
         this.currentRepairOrder.sellCarType = SellCarType.Ads;
         this.SellCar(true);
     }
@@ -214,7 +214,7 @@ public class UISellCar : MonoBehaviour
             MonoBehaviourSingleton<GameLogic>.Instance.Gold -= this.premiumPriceValue;
             // Uses a double multiply while the label uses a float one, so for some prices the
             // truncated results can differ by one.
-            this.currentRepairOrder.SellPrice = (int)((double)this.currentRepairOrder.GetSellPrice() * 1.25);
+            this.currentRepairOrder.SellPrice = (int)(this.currentRepairOrder.GetSellPrice() * 1.25);
             this.currentRepairOrder.sellCarType = SellCarType.Premium;
             this.SellCar(true);
         }
@@ -241,17 +241,17 @@ public class UISellCar : MonoBehaviour
     /// </summary>
     private void OnSellClose()
     {
-        UIRepairOrder main = parentWindow.GetComponent<UIRepairOrder>();
-        if (main != null)
+        UIRepairOrder repairOrderUI = parentWindow.GetComponent<UIRepairOrder>();
+        if (repairOrderUI != null)
         {
-            main.ExecureClose();
+            repairOrderUI.ExecureClose();
         }
 
         gameObject.SetActive(false);
-        UICarParking uicar = parentWindow.GetComponent<UICarParking>();
-        if (uicar != null)
+        UICarParking carParkingUI = parentWindow.GetComponent<UICarParking>();
+        if (carParkingUI != null)
         {
-            uicar.gameObject.SetActive(true);
+            carParkingUI.gameObject.SetActive(true);
         }
         parentWindow = null;
     }

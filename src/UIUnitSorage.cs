@@ -178,8 +178,8 @@ public class UIUnitSorage : MonoBehaviour {
 			else
 			{
 				// In fit mode only parts with the same preset id as the selected unit are listed.
-				var type = tableChilds[i].unitDataBrinenex.unitDataPreset.unitDataPresetId == unitBrinenex.unitDataId ;
-				tableChilds[i].gameObject.SetActive(  type  );
+				var matchesUnit = tableChilds[i].unitDataBrinenex.unitDataPreset.unitDataPresetId == unitBrinenex.unitDataId ;
+				tableChilds[i].gameObject.SetActive(  matchesUnit  );
 			}
 		}
 		scrolFix = true;
@@ -210,7 +210,7 @@ public class UIUnitSorage : MonoBehaviour {
 			{
 				GameLogic.Instance.Money -= selectedUnitStorage.unitDataBrinenex.unitDataPreset.price;
 				GameLogic.Instance.unitWarehouseStorage.AddUnitToStorage(selectedUnitStorage.unitDataBrinenex);
-				MonoBehaviourSingleton<PersistenceData>.Instance.SaveData.trophyList[7] += selectedUnitStorage.unitDataBrinenex.unitDataPreset.price;
+				MonoBehaviourSingleton<PersistenceData>.Instance.SaveData.trophyList[(int)TrophyType.PartsBuyCost] += selectedUnitStorage.unitDataBrinenex.unitDataPreset.price;
 				MonoBehaviourSingleton<PersistenceData>.Instance.Save();
 				TrophyManager.Instance.OnTrophy(TrophyType.PartsBuyCost);
 			}
@@ -245,8 +245,8 @@ public class UIUnitSorage : MonoBehaviour {
 			else //sprzedaz
 			{
 				// Sale value scales with condition: price 400 at 75% gives 300, truncated to int.
-				GameLogic.Instance.Money += (int) (((float)selectedUnitStorage.unitDataBrinenex.unitDataPreset.price) * (float)selectedUnitStorage.unitDataBrinenex.unitStatus / 100);
-				MonoBehaviourSingleton<PersistenceData>.Instance.SaveData.trophyList[6] ++;
+				GameLogic.Instance.Money += (int) (((float)selectedUnitStorage.unitDataBrinenex.unitDataPreset.price) * selectedUnitStorage.unitDataBrinenex.unitStatus / 100);
+				MonoBehaviourSingleton<PersistenceData>.Instance.SaveData.trophyList[(int)TrophyType.PartsSellCount] ++;
 				TrophyManager.Instance.OnTrophy(TrophyType.PartsSellCount);
 				marketPopup.OnClose();
 			}
@@ -289,9 +289,9 @@ public class UIUnitSorage : MonoBehaviour {
 			// With the toggle on only parts below 100% are sold; with it off every part is sold.
 			if(sellPopupParts.allPartsToggle.value==true && unitData.unitStatus < 100 || sellPopupParts.allPartsToggle.value==false)//sprzedaz
 			{
-				GameLogic.Instance.Money += (int) (((float)unitData.unitDataPreset.price) * (float)unitData.unitStatus / 100);
+				GameLogic.Instance.Money += (int) (((float)unitData.unitDataPreset.price) * unitData.unitStatus / 100);
 				GameLogic.Instance.unitWarehouseStorage.RemoveUnitFromStorage(unitData);
-				MonoBehaviourSingleton<PersistenceData>.Instance.SaveData.trophyList[6] ++;
+				MonoBehaviourSingleton<PersistenceData>.Instance.SaveData.trophyList[(int)TrophyType.PartsSellCount] ++;
 				TrophyManager.Instance.OnTrophy(TrophyType.PartsSellCount);
 			}
 		}
