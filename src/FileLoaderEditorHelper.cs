@@ -60,7 +60,7 @@ public class FileLoaderEditorHelper
 		{
 				// Each character of delimiter separates fields, so ";," splits on either.
 				char[] delimiters = delimiter.ToCharArray ();
-				TextAsset textAsset = (TextAsset)Resources.Load (fileName) as TextAsset;
+				TextAsset textAsset = (TextAsset)Resources.Load (fileName);
 				string data = textAsset.text;
 				// Splitting only on '\n' leaves any '\r', which Trim later removes. Empty lines
 				// are kept here, so a trailing newline adds a row holding one empty field.

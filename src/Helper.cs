@@ -43,8 +43,8 @@ public class Helper
 
     public static string ToMinutesTime(int timeInSeconds)
     {
-        int timeInMinutes = (int)timeInSeconds / 60;
-        int timeInSecondsInt = (int)timeInSeconds % 60;
+        int timeInMinutes = timeInSeconds / 60;
+        int timeInSecondsInt = timeInSeconds % 60;
         return (timeInMinutes > 0 ? timeInMinutes.ToString() : "0") + ":" + (timeInSecondsInt > 9 ? timeInSecondsInt.ToString() : "0" + timeInSecondsInt.ToString());
     }
 
@@ -52,19 +52,19 @@ public class Helper
     {
         // Below one hour this falls back to "m:ss" with no hour part, so 59:59 and 1:00:00 differ
         // in shape.
-        int timeInHours = (int)timeInSeconds / 3600;
+        int timeInHours = timeInSeconds / 3600;
         if (timeInHours == 0)
         {
             return ToMinutesTime(timeInSeconds);
         }
         timeInSeconds -= timeInHours*3600;
-        int timeInMinutes = (int)timeInSeconds / 60;;
-        int timeInSecondsInt = (int)timeInSeconds % 60;
+        int timeInMinutes = timeInSeconds / 60;
+        int timeInSecondsInt = timeInSeconds % 60;
         return (timeInHours).ToString() + ":" + (timeInMinutes >= 10 ? timeInMinutes.ToString() : "0" + timeInMinutes.ToString()) + ":" + (timeInSecondsInt >= 10 ? timeInSecondsInt.ToString() : "0" + timeInSecondsInt.ToString());
     }
     public static string ToHoursTimeIncludeZeros(int timeInSeconds)
     {
-        int timeInHours = (int)timeInSeconds / 3600;
+        int timeInHours = timeInSeconds / 3600;
         if (timeInHours == 0)
         {
             // ToMinutesTime does not pad minutes, so one zero is added below ten minutes: 65 seconds
@@ -72,8 +72,8 @@ public class Helper
             return "00:" + (timeInSeconds < 600 ? "0" : "") + ToMinutesTime(timeInSeconds);
         }
         timeInSeconds -= timeInHours * 3600;
-        int timeInMinutes = (int)timeInSeconds / 60; ;
-        int timeInSecondsInt = (int)timeInSeconds % 60;
+        int timeInMinutes = timeInSeconds / 60;
+        int timeInSecondsInt = timeInSeconds % 60;
         return (timeInHours>=10 ? timeInHours.ToString() : "0" + timeInHours.ToString()) + ":" + (timeInMinutes >= 10 ? timeInMinutes.ToString() : "0" + timeInMinutes.ToString()) + ":" + (timeInSecondsInt >= 10 ? timeInSecondsInt.ToString() : "0" + timeInSecondsInt.ToString());
     }
 

@@ -35,10 +35,9 @@ public class PromotionsManager : ASingleton<PromotionsManager>
     void Update()
     {
         dtvip += Time.deltaTime;
-        DateTime tmp = (DateTime)ASingleton<AdsManager>.Instance.LastRewardAds;
-        tmp = tmp.AddSeconds(SecButtonAds);
+        DateTime adButtonShowTime = ASingleton<AdsManager>.Instance.LastRewardAds.AddSeconds(SecButtonAds);
         // The ad button stays hidden until two minutes have passed since the last reward ad.
-        if (tmp.CompareTo(DateTime.Now) < 0)
+        if (adButtonShowTime.CompareTo(DateTime.Now) < 0)
         {
             // The button is also hidden while a car is loaded and one of its units is selected.
             if (MonoBehaviourSingleton<GameLogic>.Instance.currentCar != null && MonoBehaviourSingleton<GameLogic>.Instance.carBrinenex.selectedUnit != null)

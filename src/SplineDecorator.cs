@@ -31,7 +31,7 @@ public class SplineDecorator : MonoBehaviour {
 		int placementIndex = 0;
 		for (int i = 0; i < frequency; i++) {
 			for (int j = 0; j < items.Length; j++) {
-				Transform instance = (Transform)Instantiate(items[j]);
+				Transform instance = Instantiate(items[j]);
 
 				Vector3 position = spline.GetPoint(placementIndex*stepSize);
 				instance.transform.localPosition = position;

@@ -40,14 +40,14 @@ public class SpriteManager : ScriptableObject {
     public void Remap()
     {
         spriteMap.Clear();
-        UpdateSprEnemySetList(SpritesList);
+        AddSpritesToMap(SpritesList);
     }
 
     #endregion
 
     #region Private
 
-    private void UpdateSprEnemySetList(List<Sprite> spritesList)
+    private void AddSpritesToMap(List<Sprite> spritesList)
     {
         for (int i = 0; i < spritesList.Count; i++)
         {

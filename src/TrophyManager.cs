@@ -44,7 +44,7 @@ public class TrophyManager : ASingleton<TrophyManager>
 		int trophyInt = (int)trophyType;
 		if(MonoBehaviourSingleton<PersistenceData>.Instance.SaveData.trophyList[trophyInt] >= GameLogic.GameLogicManager.trophyValues[trophyInt].step2Value)
 		{
-			Singleton<UM_GameServiceManager>.Instance.UnlockAchievement(((TrophyType)trophyInt).ToString());
+			Singleton<UM_GameServiceManager>.Instance.UnlockAchievement(trophyType.ToString());
 		}
 
 		switch (MonoBehaviourSingleton<PersistenceData>.Instance.SaveData.trophyAchieved[trophyInt])

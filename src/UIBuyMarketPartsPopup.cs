@@ -49,8 +49,7 @@ public class UIBuyMarketPartsPopup : MonoBehaviour
             {
                 MonoBehaviourSingleton<GameLogic>.Instance.Gold -= this.goldCost;
                 MonoBehaviourSingleton<GameLogic>.Instance.Money -= this.partsCost;
-                // Slot 7 of the trophy list totals money spent on parts.
-                MonoBehaviourSingleton<PersistenceData>.Instance.SaveData.trophyList[7] += this.partsCost;
+                MonoBehaviourSingleton<PersistenceData>.Instance.SaveData.trophyList[(int)TrophyType.PartsBuyCost] += this.partsCost;
                 ASingleton<TrophyManager>.Instance.OnTrophy(TrophyType.PartsBuyCost);
                 MonoBehaviourSingleton<GameLogic>.Instance.unitWarehouseStorage.BuyAllMissingUnits(currentRepairOrder);
 

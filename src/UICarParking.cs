@@ -112,7 +112,7 @@ public class UICarParking : MonoBehaviour
 
     public void ExpandParkingAction()
     {
-        managerUI.LoadingScreen.SetEnabled((System.Action)this.OnReloadParking, true);
+        managerUI.LoadingScreen.SetEnabled(this.OnReloadParking, true);
     }
 
     public void OnReloadParking()
@@ -126,7 +126,7 @@ public class UICarParking : MonoBehaviour
     public void OnBackClick()
     {
 
-        managerUI.LoadingScreen.SetEnabled((System.Action)this.Close, true);
+        managerUI.LoadingScreen.SetEnabled(this.Close, true);
 
     }
 

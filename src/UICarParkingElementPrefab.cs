@@ -122,7 +122,7 @@ public class UICarParkingElementPrefab : MonoBehaviour
         {
             // A loading screen runs before the car is opened; a null order opens the slot purchase
             // instead.
-            MonoBehaviourSingleton<UIManager>.Instance.LoadingScreen.SetEnabled((System.Action)this.ExecuteParkingElement, true);
+            MonoBehaviourSingleton<UIManager>.Instance.LoadingScreen.SetEnabled(this.ExecuteParkingElement, true);
         }
         else
         {

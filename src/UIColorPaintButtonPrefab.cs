@@ -32,13 +32,12 @@ public class UIColorPaintButtonPrefab : MonoBehaviour
         this.bodyColorType = newbodyColorType;
         this.colorId = colId;
 
-        int count = (int)newbodyColorType;
         // Price is 15 per colour type step, so type value 2 costs 30.
-        int color = count * 15;
-        this.colorPrice = color;
+        int price = (int)newbodyColorType * 15;
+        this.colorPrice = price;
 
         // The format pads to two digits and appends " $", so 0 shows as "00 $".
-        colorPriceLabel.text = color.ToString("00 $");
+        colorPriceLabel.text = price.ToString("00 $");
     }
 
     public void OnClick() {

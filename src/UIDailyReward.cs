@@ -120,16 +120,13 @@ public class UIDailyReward : MonoBehaviour
 	public void OnAddWatched()
 	{
 		FlurryLogic flurry = MonoBehaviourSingleton<FlurryLogic>.Instance;
-		int adsType = 1;
-		string nameAds = "UNITY_DIALLY_DOUBLE";
 		AdsManager adsManager = ASingleton<AdsManager>.Instance;
 		int rewardCount = adsManager.rewardCount + 1;
 		adsManager.rewardCount = rewardCount;
-		flurry.LogWatchAds((AdsManager.ADS_TYPE)adsType, nameAds, rewardCount);
+		flurry.LogWatchAds(AdsManager.ADS_TYPE.REWARDED, "UNITY_DIALLY_DOUBLE", rewardCount);
 		isDoubled = true;
 		VideoButton.SetActive(false);
-		UILabel label = rewardValue;
 		int doubledValue = GameLogic.GameLogicManager.dialyRewards[dailyRewardId].value * ((!isDoubled) ? 1 : 2);
-		label.text = doubledValue.ToString();
+		rewardValue.text = doubledValue.ToString();
 	}
 }

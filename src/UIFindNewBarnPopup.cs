@@ -47,13 +47,13 @@ public class UIFindNewBarnPopup : MonoBehaviour
 			dt = 0f;
 			// The next barn is due NewBarnTime hours after the last purchase; for example, with 24
 			// hours and a purchase 23h 10m ago the label reads 00:50:00.
-			DateTime dateTime = MonoBehaviourSingleton<PersistenceData>.Instance.SaveData.LastBarnBuy.AddHours(GameLogic.GameLogicManager.NewBarnTime);
-			TimeSpan timeSpan = dateTime - DateTime.Now;
-			if (timeSpan.TotalSeconds > 0.0)
+			DateTime nextBarnTime = MonoBehaviourSingleton<PersistenceData>.Instance.SaveData.LastBarnBuy.AddHours(GameLogic.GameLogicManager.NewBarnTime);
+			TimeSpan timeLeft = nextBarnTime - DateTime.Now;
+			if (timeLeft.TotalSeconds > 0.0)
 			{
 				// Only the hours component is shown, so a wait of a day or more drops the whole
 				// days from the label.
-				nextBarnLabel.text = timeSpan.Hours.ToString("00") + ":" + timeSpan.Minutes.ToString("00") + ":" + timeSpan.Seconds.ToString("00");
+				nextBarnLabel.text = timeLeft.Hours.ToString("00") + ":" + timeLeft.Minutes.ToString("00") + ":" + timeLeft.Seconds.ToString("00");
 			}
 			else
 			{

@@ -27,8 +27,6 @@ public class UIGoldToMoneyPopup : MonoBehaviour
 	public void ShowBuy(int shortMoney, Action act)
 	{
 		money = shortMoney;
-		// money and PremiumToMoney are divided before rounding, so if both are integers the
-		// quotient is already truncated and CeilToInt has nothing left to round up.
 		gold = Mathf.CeilToInt(money / GameLogic.GameLogicManager.PremiumToMoney);
 		CompletedAction = act;
 		base.gameObject.SetActive(true);

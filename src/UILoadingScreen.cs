@@ -14,7 +14,7 @@ public class UILoadingScreen : MonoBehaviour
 
 	private UILabel label;
 
-	private bool isDirty;
+	private bool isLoading;
 
 	private bool isInit;
 
@@ -35,7 +35,7 @@ public class UILoadingScreen : MonoBehaviour
 			panel = base.gameObject.GetComponent<UIPanel>();
 			label = base.gameObject.GetComponentInChildren<UILabel>();
 			panel.alpha = 0f;
-			isDirty = false;
+			isLoading = false;
 		}
 	}
 
@@ -45,7 +45,7 @@ public class UILoadingScreen : MonoBehaviour
 
 	public bool IsLoadingNow()
 	{
-		return isDirty;
+		return isLoading;
 	}
 
 	public void SetEnabled(Action runAction = null, bool enableLoading = true)
@@ -53,12 +53,12 @@ public class UILoadingScreen : MonoBehaviour
 		Init();
 		// A request made while a fade is already running only queues its action and does not
 		// restart the fade.
-		if (!isDirty)
+		if (!isLoading)
 		{
 			label.gameObject.SetActive(enableLoading);
 			base.gameObject.SetActive(true);
 			base.enabled = true;
-			isDirty = true;
+			isLoading = true;
 			EnableActionIsDone = false;
 			StopCoroutine("FadeAction");
 			StartCoroutine("FadeAction");
@@ -105,7 +105,7 @@ public class UILoadingScreen : MonoBehaviour
 		}
 		yield return new WaitForEndOfFrame();
 		// The loading flag clears and the queue is emptied only after the fade-out finishes.
-		isDirty = false;
+		isLoading = false;
 		EnableAction = null;
 		yield return null;
 	}

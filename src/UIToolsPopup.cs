@@ -97,9 +97,7 @@ public class UIToolsPopup : MonoBehaviour
 			{
 				MonoBehaviourSingleton<GameLogic>.Instance.Money -= GameLogic.GameLogicManager.ToolsPrice[level];
 				MonoBehaviourSingleton<PersistenceData>.Instance.SaveData.ToolsLevel = level;
-                // trophyList slot 1 holds the tools-level trophy progress and is written before
-                // saving.
-                MonoBehaviourSingleton<PersistenceData>.Instance.SaveData.trophyList[1] = level;
+                MonoBehaviourSingleton<PersistenceData>.Instance.SaveData.trophyList[(int)TrophyType.ToolsLevel] = level;
                 MonoBehaviourSingleton<PersistenceData>.Instance.Save();
                 ASingleton<TrophyManager>.Instance.OnTrophy(TrophyType.ToolsLevel);
 				OnClose();

@@ -18,8 +18,8 @@ public class UITrophy : MonoBehaviour
                 // does not duplicate them.
                 for (int i = 1; i <= 19; i++)
                 {
-                    UITrophyCarElement tmpObj = NGUITools.AddChild(TrophyPrefab.transform.parent.gameObject, TrophyPrefab).GetComponent<UITrophyCarElement>();
-                    tmpObj.SetCarId(i);
+                    UITrophyCarElement carElement = NGUITools.AddChild(TrophyPrefab.transform.parent.gameObject, TrophyPrefab).GetComponent<UITrophyCarElement>();
+                    carElement.SetCarId(i);
                 }
         }
     }

@@ -30,10 +30,10 @@ public class UITrophyCarElement : MonoBehaviour
             // cardsList is indexed by carId, so it needs more than 19 entries.
             if (MonoBehaviourSingleton<PersistenceData>.Instance.SaveData.cardsList[carId])
             {
-                Sprite tmpSprite = FileLoaderEditorHelper.LoadSpriteFromFile("trophy_car" + carId.ToString() + ".png");
-                if (tmpSprite != null)
+                Sprite trophySprite = FileLoaderEditorHelper.LoadSpriteFromFile("trophy_car" + carId.ToString() + ".png");
+                if (trophySprite != null)
                 {
-                    this.carSprite.sprite2D = tmpSprite;
+                    this.carSprite.sprite2D = trophySprite;
 
                 }
                 else

@@ -18,7 +18,7 @@ public class UITweenAlpha : MonoBehaviour {
 	UIScrollView scroll;
 	int fcount;
 	bool isDirty;
-	bool isEnabled;
+	bool isHiding;
 	// Use this for initialization
 	void Awake () {
 	Init();
@@ -26,7 +26,7 @@ public class UITweenAlpha : MonoBehaviour {
 	void OnEnable()
 	{
 		isDirty = true;
-		isEnabled=false;
+		isHiding=false;
 	}
 	void OnDisable()
 	{
@@ -37,14 +37,14 @@ public class UITweenAlpha : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// enable=true fades in and false hides; isEnabled holds the inverse, which Update reads as
-	/// "hide". instant=true sets the counter past Frames and runs Update now, so the change applies
-	/// in this call.
+	/// enable=true fades in and false hides; isHiding holds the inverse of enable, and Update hides
+	/// when it is set. instant=true sets the counter past Frames and runs Update now, so the change
+	/// applies in this call.
 	/// </summary>
 	public void SetEnabled(bool enable=true, bool instant=false)
 	{
 		enabled = true;
-		isEnabled = !enable;
+		isHiding = !enable;
 		if(instant)
 		{
 			fcount = 99;
@@ -100,7 +100,7 @@ public class UITweenAlpha : MonoBehaviour {
 			if(fcount>=Frames)
 			{
 
-				if (isEnabled)
+				if (isHiding)
 				{
 					if (widget) widget.alpha = 0;
 					if(panel) panel.alpha=0;

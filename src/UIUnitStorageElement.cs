@@ -23,7 +23,7 @@ public class UIUnitStorageElement : MonoBehaviour {
 		elementState.text = data.unitStatus.ToString() + "%";
 		elementStateProgress.value = data.unitStatus / 100f;
 		// Shown price uses the same condition scaling as selling, e.g. 400 at 75% is 300$.
-		elementPrice.text = ( (int)(data.unitDataPreset.price *  data.unitStatus / 100)).ToString() + "$";
+		elementPrice.text = (data.unitDataPreset.price *  data.unitStatus / 100).ToString() + "$";
 		if(elementToolsRequired!=null)
 		{
 			// Stored tool level is zero-based; 0 shows as level 1.
