@@ -38,13 +38,10 @@ public class EasySerializer
         BinaryFormatter formatter = new BinaryFormatter();
         formatter.Binder = new VersionDeserializationBinder();
 
-        object result;
         using (stream)
         {
-            result = formatter.Deserialize(stream);
+            return formatter.Deserialize(stream);
         }
-
-        return result;
     }
 
     private static void SetEnvironmentVariables()

@@ -98,9 +98,10 @@ public class MapBarnLogic
 			// The int Range upper bound is exclusive, so any preset in the pool can be drawn.
 			int id = UnityEngine.Random.Range(0, tmpCarsPreset.Count);
 			// The barn price drops to the cheapest car drawn, its parts price scaled by damage.
-			if (tmpCarsPreset[id].carBodyPrice + (int)(tmpCarsPreset[id].carEnginePartsPrice * PartsDamage) < BarnPrice)
+			int carPrice = tmpCarsPreset[id].carBodyPrice + (int)(tmpCarsPreset[id].carEnginePartsPrice * PartsDamage);
+			if (carPrice < BarnPrice)
 			{
-				BarnPrice = tmpCarsPreset[id].carBodyPrice + (int)(tmpCarsPreset[id].carEnginePartsPrice * PartsDamage);
+				BarnPrice = carPrice;
 			}
 			BarnCarsDataId.Add(tmpCarsPreset[id].carDataId);
 			BarnCarChance.Add(tmpCarsPreset[id].chance);

@@ -326,8 +326,8 @@ public class RepairOrderBrinenex
 		}
 		else
 		{
-			// There are at most about 12 dirt spots, scaled by damageFactor; for damageFactor 0.5 it gives
-			// 6.
+			// There are at most about 12 dirt spots, scaled by damageFactor; for damageFactor 0.5 it
+			// gives 6.
 			for (int i = 0; i < (12f * damageFactor); i++)
 			{
 				isRusted = true;
